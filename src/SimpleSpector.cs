@@ -1,0 +1,23 @@
+using UnityEngine;
+public class SimpleSpector : MonoBehaviour {
+	public GameObject target;
+	public float distance = 10f;
+	public float step = 1f;
+    // Use this for initialization
+    void Start ()
+	{
+	}
+	
+	// LateUpdate is called once per frame, after Update has finished
+	void LateUpdate () {
+        // vel starts at zero every frame, so SmoothDamp keeps no speed from the frame before.
+        Vector3 vel=Vector3.zero;
+		Vector3 destFOV = target.transform.forward * distance;
+		Vector3 camPos = target.transform.position - destFOV;
+		transform.position = Vector3.SmoothDamp(transform.position, camPos, ref vel, Time.deltaTime*step);
+        transform.LookAt(target.transform);
+
+        // This replaces the LookAt rotation above, so the camera takes the target's rotation.
+        transform.rotation= target.transform.rotation;
+    }
+}
