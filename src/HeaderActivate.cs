@@ -1,5 +1,4 @@
 using UnityEngine;
-using SmartLocalization; 
  
 /// <summary>
 /// Header bar showing coins, level and progress, and premium consumable counts. It redraws when

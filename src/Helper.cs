@@ -16,7 +16,7 @@ public class Helper
     }
 
     /// <summary>Returns a property of a player, by fetching values from its custom properties hashtable.</summary>
-    public static T GetCustomProperty<T>(PhotonView view, string property, T offlineValue, T defaultValue)
+    public static T GetCustomProperty<T>(PhotonView view, string property, T offlineValue, T defaultValue = default(T))
     {
         // Offline mode returns the caller's value without reading any properties.
         if (PhotonNetwork.offlineMode)

@@ -1,10 +1,7 @@
 using UnityEngine;
-using Facebook;
-using Facebook.MiniJSON;
 using System.Security.Cryptography;
 using LitJson;
 using System.Timers;
-using Assets.Scripts._managers;
 
 /// <summary>
 /// Garage screen for the current car: caches widget references on enable, redraws stats,

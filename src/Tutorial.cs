@@ -1,7 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.Advertisements;
-using UnityEngine.Experimental.Director;
 
 public class Tutorial : MonoBehaviour {
 

@@ -1,0 +1,20 @@
+using System;
+
+/// <summary>The start: the game server stand-in on this machine (or --server HOST:PORT/PATH), the scene "MainMenu", then typed commands from standard input.</summary>
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string server = null;
+		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--server") server = args[i + 1];
+		using (var host = new Host(server, Console.Out))
+		{
+			host.Start();
+			Console.WriteLine("Type commands (frames N, wait S, click PATH, press/release PATH, key/hold/unhold NAME, axis NAME V, touch PHASE X Y, send PATH MESSAGE [ARG], get PATH COMPONENT MEMBER, show [PATH], scene, quit).");
+			string line;
+			while ((line = Console.ReadLine()) != null)
+				if (!host.Run(line)) break;
+		}
+		return 0;
+	}
+}
