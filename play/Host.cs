@@ -34,7 +34,9 @@ public class Host : IDisposable
 		}
 		Engine.Log = (type, text) => { Log.Add(text); output.WriteLine(text); };
 		Engine.Reset();
+		PhotonNetwork.ResetServer();
 		PlayerPrefs.DeleteAll();
+		UnityEngine.Random.InitState(1);
 		Scenes.Register();
 		Application.LoadLevel("MainMenu");
 	}
@@ -152,6 +154,7 @@ public class Host : IDisposable
 		if (target == null) throw new ArgumentException("no component " + component + " on " + path);
 		foreach (string name in member.Split('.'))
 		{
+			if (target is IDictionary dict && dict.Contains(name)) { target = dict[name]; continue; }
 			Type t = target.GetType();
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 			FieldInfo f = null; PropertyInfo p = null;

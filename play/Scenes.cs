@@ -6,9 +6,36 @@ public static class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene("MainMenu", MainMenu);
+		Engine.RegisterScene("Menu", MenuScene.Build);
+		foreach (CsGlobals.BattleArea area in CsGlobals.battleAreaList)
+			if (area.name != "Tutorial") Engine.RegisterScene(area.name, Map);
+		Engine.RegisterScene("Tutorial", Tutorial);
 	}
 
 	static void MainMenu()
+	{
+		// The server objects and the connector are kept across scenes; a return to MainMenu reuses them.
+		if (GameObject.Find("SocialManager") == null)
+		{
+			var social = new GameObject("SocialManager");
+			social.AddComponent<SocialManager>();
+			NetworkApi api = social.AddComponent<NetworkApi>();
+			api.serverUrl = Host.Current.ServerUrl;
+			api.actionsUrl = Host.Current.ServerUrl;
+			api.app_id = "cars";
+			new GameObject("MultiplayerConnector").AddComponent<MultiplayerConnector>();
+			var dev = new GameObject("TestApi");
+			dev.transform.SetParent(social.transform, false);
+			dev.AddComponent<TestApi>();
+		}
+		new GameObject("MainMenu").AddComponent<MainMenuLogin>();
+	}
+
+	static void Map()
+	{
+	}
+
+	static void Tutorial()
 	{
 	}
 }

@@ -293,7 +293,7 @@ public class MultiplayerConnector : MonoBehaviour
 		roomOptions.customRoomProperties.Add(RoomProperty.BlueScore, 0);
         // FFA rooms fix the map and EASY difficulty now. Other modes leave GameCurMap empty and
         // use HARD.
-        if (CsGlobals.myCurrentGameMode == CsGlobals.GameMode.FFA)
+        if (CsGlobals.myCurrentGameMode == CsGlobals.GameMode.Deathmatch)
         {
             roomOptions.customRoomProperties.Add(RoomProperty.GameCurMap, CsGlobals.nameCurLevel);
             roomOptions.customRoomProperties.Add(RoomProperty.Difficult, (int)CsGlobals.DMode.EASY);

@@ -127,6 +127,10 @@ public class TestApi : MonoBehaviour
 			_values.Add("losses", (5-i).ToString());
 			_values.Add("damage", (1000-i).ToString());
             _values.Add("experience", (100 - i).ToString());
+			_values.Add("damage_recived", (500 - i).ToString());
+			_values.Add("suicide", "0");
+			_values.Add("heroic", "0");
+			_values.Add("heroic_win", "0");
 			_data.Add(i.ToString(), _values);
 		}
 

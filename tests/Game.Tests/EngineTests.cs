@@ -8,6 +8,7 @@ public class EngineTests
 	{
 		using (var s = new Session())
 		{
+			s.Run("frames 10");
 			var go = new GameObject("Smoke");
 			go.AddComponent<DestroyByTimer>().delay = 1f;
 			s.Run("wait 0.9");
@@ -23,6 +24,7 @@ public class EngineTests
 	{
 		using (var s = new Session())
 		{
+			s.Run("frames 10");
 			var go = new GameObject("Sparks");
 			go.AddComponent<ParticleSystem>().duration = 0.5f;
 			go.AddComponent<DestroyWhenParticlesAreDone>();

@@ -11,9 +11,9 @@ public sealed class Session : IDisposable
 	public readonly Host Host;
 	readonly StringWriter output = new StringWriter();
 
-	public Session()
+	public Session(string server = null)
 	{
-		Host = new Host(null, output);
+		Host = new Host(server, output);
 		Host.Start();
 	}
 

@@ -1,0 +1,26 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The menu's battle button: queues for a room of the current game mode, and when the wait ends
+/// with the room not full, the battle starts on a location that allows bots.
+/// </summary>
+public class BattleQueue : MonoBehaviour
+{
+	public float waitTime = 10f;
+
+	void OnClick()
+	{
+		if (PhotonNetwork.room != null)
+			return;
+		MultiplayerConnector.Instance.enterBattleQueue();
+		StartCoroutine(Wait());
+	}
+
+	IEnumerator Wait()
+	{
+		yield return new WaitForSeconds(waitTime);
+		if (PhotonNetwork.room != null && PhotonNetwork.room.playerCount < PhotonNetwork.room.maxPlayers)
+			MultiplayerConnector.Instance.StartBattleTimer();
+	}
+}
