@@ -15,6 +15,8 @@ public class Host : IDisposable
 	public string ServerUrl { get; private set; }
 	public static Host Current { get; private set; }
 	public readonly List<string> Log = new List<string>();
+	/// <summary>The game's developer build (CsGlobals.isDevMode), --dev at the start.</summary>
+	public bool DevMode;
 
 	public Host(string serverUrl, TextWriter output)
 	{
@@ -36,9 +38,31 @@ public class Host : IDisposable
 		Engine.Reset();
 		PhotonNetwork.ResetServer();
 		PlayerPrefs.DeleteAll();
+		FreshStatics(typeof(CsGlobals).Assembly);
+		CsGlobals.isDevMode = DevMode;
 		UnityEngine.Random.InitState(1);
 		Scenes.Register();
 		Application.LoadLevel("MainMenu");
+	}
+
+	/// <summary>The game's static state as a new process has it: defaults, then each static constructor run again (called through its pointer, as the runtime runs one only once).</summary>
+	static void FreshStatics(Assembly game)
+	{
+		const BindingFlags all = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		Type[] types = game.GetTypes().Where(t => !t.IsGenericTypeDefinition).ToArray();
+		foreach (Type t in types)
+			foreach (FieldInfo f in t.GetFields(all).Where(f => !f.IsLiteral && !f.IsInitOnly))
+				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+		foreach (Type t in types.Where(t => t.TypeInitializer != null))
+		{
+			var run = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, typeof(Host).Module, true);
+			var il = run.GetILGenerator();
+			il.Emit(System.Reflection.Emit.OpCodes.Ldc_I8, (long)t.TypeInitializer.MethodHandle.GetFunctionPointer());
+			il.Emit(System.Reflection.Emit.OpCodes.Conv_I);
+			il.EmitCalli(System.Reflection.Emit.OpCodes.Calli, CallingConventions.Standard, null, Type.EmptyTypes, null);
+			il.Emit(System.Reflection.Emit.OpCodes.Ret);
+			((Action)run.CreateDelegate(typeof(Action)))();
+		}
 	}
 
 	public void Dispose()

@@ -8,8 +8,9 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenu);
 		Engine.RegisterScene("Menu", MenuScene.Build);
 		foreach (CsGlobals.BattleArea area in CsGlobals.battleAreaList)
-			if (area.name != "Tutorial") Engine.RegisterScene(area.name, Map);
+			if (area.name != "Tutorial") Engine.RegisterScene(area.name, MapScene.Build);
 		Engine.RegisterScene("Tutorial", Tutorial);
+		Prefabs.Register();
 	}
 
 	static void MainMenu()
@@ -29,10 +30,6 @@ public static class Scenes
 			dev.AddComponent<TestApi>();
 		}
 		new GameObject("MainMenu").AddComponent<MainMenuLogin>();
-	}
-
-	static void Map()
-	{
 	}
 
 	static void Tutorial()

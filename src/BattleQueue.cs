@@ -21,6 +21,10 @@ public class BattleQueue : MonoBehaviour
 	{
 		yield return new WaitForSeconds(waitTime);
 		if (PhotonNetwork.room != null && PhotonNetwork.room.playerCount < PhotonNetwork.room.maxPlayers)
+		{
+			// The location is picked now, for the players who came, so a lone player gets bots.
+			CsGlobals.nameCurLevel = string.Empty;
 			MultiplayerConnector.Instance.StartBattleTimer();
+		}
 	}
 }

@@ -116,7 +116,7 @@ public class BotShoot : MonoBehaviour
             {
                 if (friendlyFire ?
                     item.GetComponent<Car>() != null :
-                item.GetComponent<Car>().Team != team || item.GetComponent<Car>().Team == Team.NoTeam)
+                item.GetComponent<Car>().Team != team || item.GetComponent<Car>().Team == Team.None)
                 {
                     if (Vector3.Distance(_car.transform.position, item.transform.position) <= 20)
                     {

@@ -109,7 +109,7 @@ public class BotShootingSpecWeapon : CarBase
 
 
 		// Gating uses the local player's charges and weapon type for both players and bots.
-		if (!IsShooting || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.None || Car.LocalPlayer.NumberChargesSpecWeapon <= 0)
+		if (!IsShooting || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.NONE || Car.LocalPlayer.NumberChargesSpecWeapon <= 0)
 		{
 			IsShooting = false;
 			return;
@@ -709,7 +709,7 @@ public class BotShootingSpecWeapon : CarBase
 		WeaponSetup tmpweaponSetup = GetComponent<Car> ().objSpecWeapon.GetComponent<WeaponSetup> ();
 		bool isOnAutoTarget = tmpweaponSetup.OnAutoTarget;
 
-		if (GetComponent<Car> ().SpecWeapon != TypeSpecWeapon.None)
+		if (GetComponent<Car> ().SpecWeapon != TypeSpecWeapon.NONE)
 		{
 			tmpweaponSetup.GunShotEffectSetStatus (state);
 

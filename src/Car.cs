@@ -358,31 +358,31 @@ public class Car : CarBase
 		{
 
 			case "GunMK1":
-				typeWeaponOut = BaseWeapons.MK1;
+				typeWeaponOut = BaseWeapons.GunMK1;
 				break;
 			case "GunMK2":
-				typeWeaponOut = BaseWeapons.MK2;
+				typeWeaponOut = BaseWeapons.GunMK2;
 				break;
 			case "GunSD":
-				typeWeaponOut = BaseWeapons.SD;
+				typeWeaponOut = BaseWeapons.GunSD;
 				break;
 			case "GunAlienHell":
-				typeWeaponOut = BaseWeapons.AlienHell;
+				typeWeaponOut = BaseWeapons.GunAlienHell;
 				break;
 			case "GunKiller":
-				typeWeaponOut = BaseWeapons.Killer;
+				typeWeaponOut = BaseWeapons.GunKiller;
 				break;
 			case "GunOrganic":
-				typeWeaponOut = BaseWeapons.Organic;
+				typeWeaponOut = BaseWeapons.GunOrganic;
 				break;
 			case "GunOrganic2":
-				typeWeaponOut = BaseWeapons.Organic2;
+				typeWeaponOut = BaseWeapons.GunOrganic2;
 				break;
 			case "GunTacticalCannon":
-				typeWeaponOut = BaseWeapons.TacticalCannon;
+				typeWeaponOut = BaseWeapons.GunTacticalCannon;
 				break;
 			case "GunTurbine":
-				typeWeaponOut = BaseWeapons.Turbine;
+				typeWeaponOut = BaseWeapons.GunTurbine;
 				break;
 		}
 
@@ -1037,7 +1037,7 @@ public class Car : CarBase
 
 		if (CsGlobals.myCurrentGameMode == CsGlobals.GameMode.Deathmatch)
 		{
-			team = Team.TeamB;
+			team = Team.Red;
 			Debug.Log("team:" + team);
 		}
 		else
@@ -1047,7 +1047,7 @@ public class Car : CarBase
 			teamProperty = 2;
 			if (decalIcon != null)
 			{
-				if (team == Team.TeamA)
+				if (team == Team.Blue)
 				{
 					decalIcon.Color = Color.blue;
 					teamProperty = 1;
@@ -1104,7 +1104,7 @@ public class Car : CarBase
 		}
 	}
 
-	public void DealDamage(float damage, Elements element, Car damageDealer, ClassWeapons classWeapons, string weaponName)
+	public void DealDamage(float damage, Elements element, Car damageDealer, ClassWeapons classWeapons, string weaponName = "")
 	{
 
 		if ((CarVisuals.OnShield && damage > 0) || isDead)

@@ -130,11 +130,11 @@ public class CarForwardTarget : MonoBehaviour {
 		switch (CsGlobals.myCurrentGameMode) {
 
 			case CsGlobals.GameMode.TDM:
-				enemyFlag = carAimOwner.GetComponent<Car> ().Team == Team.TEAM_RED ? Team.TEAM_BLUE : Team.TEAM_RED;
+				enemyFlag = carAimOwner.GetComponent<Car> ().Team == Team.Red ? Team.Blue : Team.Red;
 				break;
 
-			case CsGlobals.GameMode.FFA:
-				enemyFlag = Team.NONE;
+			case CsGlobals.GameMode.Deathmatch:
+				enemyFlag = Team.None;
 				break;
 		}
 

@@ -85,7 +85,7 @@ public class CarRespawnButton : MonoBehaviour
 			{
 				if(unlocked)
 				{
-					mineCar.GetComponent<Car>().DealDamage(mineCar.GetComponent<Car>().Health * 2, Elements.none, null, ClassWeapons.cannon, string.Empty);
+					mineCar.GetComponent<Car>().DealDamage(mineCar.GetComponent<Car>().Health * 2, Elements.None, null, ClassWeapons.cannon, string.Empty);
 					lockRespawn();
 				}
 				else

@@ -112,7 +112,7 @@ public class CarShooting : CarBase
         }
 
         flagHitToTarget = true;
-        if (car.BaseWeapons != BaseWeapons.Null && currentMount > 0)
+        if (car.BaseWeapons != BaseWeapons.NONE && currentMount > 0)
         {
             CsGlobals.Weapon currW = CsGlobals.weaponList.Find(x => x.name == car.BaseWeapons.ToString());
             damage = currW.dps * currW.rechange;
@@ -181,7 +181,7 @@ public class CarShooting : CarBase
             {
                 if (hit.transform.gameObject.tag == "Car")
                 {
-                    if (((gm == Gamemode.CommandGame && hit.transform.gameObject.GetComponent<Car>().Team != car.Team) || (gm == Gamemode.FFA)))
+                    if (((gm == Gamemode.CommandGame && hit.transform.gameObject.GetComponent<Car>().Team != car.Team) || (gm == Gamemode.deathmatch)))
                     {
                         targetCar = hit.transform.gameObject;
                     }
@@ -226,7 +226,7 @@ public class CarShooting : CarBase
         currWeaponSetup.GunShotEffectSetStatus(state);
         int counter = -1;
 
-        if (car.BaseWeapons != BaseWeapons.Null)
+        if (car.BaseWeapons != BaseWeapons.NONE)
         {
             var gunShotEffectsList = transform.FindChild("Weapons/" + car.BaseWeapons).GetComponent<WeaponSetup>().gunShotEffectsList.ToArray();
             if (numShotEffect > gunShotEffectsList.Length - 1)

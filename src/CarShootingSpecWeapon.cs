@@ -64,7 +64,7 @@ public class CarShootingSpecWeapon : CarBase
 		if(car == null)
 		{
 			car = GetComponent<Car>();
-			if(car.mountedConsumable.typeConsumable == TypeConsumable.deadeye)
+			if(car.mountedConsumable.typeConsumable == TypeConsumable.Deadeye)
 			{
 				chanceToHitOfDeadeye = car.mountedConsumable.percent / 100f;
 			}
@@ -174,9 +174,9 @@ public class CarShootingSpecWeapon : CarBase
 		
 		m_LastShootTime = Time.realtimeSinceStartup;
 		
-		if(car.SpecWeapon == TypeSpecWeapon.autocannon || car.SpecWeapon == TypeSpecWeapon.laser || car.SpecWeapon == TypeSpecWeapon.emp || 
+		if(car.SpecWeapon == TypeSpecWeapon.autocannon || car.SpecWeapon == TypeSpecWeapon.laser || car.SpecWeapon == TypeSpecWeapon.EMP || 
 		   car.SpecWeapon == TypeSpecWeapon.hideScanner || car.SpecWeapon == TypeSpecWeapon.radioBomb || car.SpecWeapon == TypeSpecWeapon.cannon || 
-		   car.SpecWeapon == TypeSpecWeapon.flameThrower || car.SpecWeapon == TypeSpecWeapon.machineGun || car.SpecWeapon == TypeSpecWeapon.iceCream ||
+		   car.SpecWeapon == TypeSpecWeapon.Flamethrower || car.SpecWeapon == TypeSpecWeapon.machineGun || car.SpecWeapon == TypeSpecWeapon.iceCream ||
 		   car.SpecWeapon == TypeSpecWeapon.cameraScanner || car.SpecWeapon == TypeSpecWeapon.railgun || car.SpecWeapon == TypeSpecWeapon.weak ||
 		   car.SpecWeapon == TypeSpecWeapon.shotgun || car.SpecWeapon == TypeSpecWeapon.plasmaGun || car.SpecWeapon == TypeSpecWeapon.oilSprayer)
 		{				
@@ -306,7 +306,7 @@ public class CarShootingSpecWeapon : CarBase
 			return;
 		}
 		
-		if(Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.turbo)
+		if(Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.Turbo)
 		{
 			if(PhotonNetwork.offlineMode)
 			{
@@ -317,7 +317,7 @@ public class CarShootingSpecWeapon : CarBase
 			return;
 		}
 		
-		if(Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.x2)
+		if(Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.X2)
 		{
 			if(PhotonNetwork.offlineMode)
 			{
@@ -386,7 +386,7 @@ public class CarShootingSpecWeapon : CarBase
 			return;
 		}
 		
-		if(Car.botCar.SpecWeapon == TypeSpecWeapon.turbo)
+		if(Car.botCar.SpecWeapon == TypeSpecWeapon.Turbo)
 		{
 			if(PhotonNetwork.offlineMode)
 			{
@@ -397,7 +397,7 @@ public class CarShootingSpecWeapon : CarBase
 			return;
 		}
 		
-		if(Car.botCar.SpecWeapon == TypeSpecWeapon.x2)
+		if(Car.botCar.SpecWeapon == TypeSpecWeapon.X2)
 		{
 			if(PhotonNetwork.offlineMode)
 			{
@@ -659,7 +659,7 @@ public class CarShootingSpecWeapon : CarBase
 		
 		bool bAutoTarget = weaponSetup.OnAutoTarget;
 		
-		if(GetComponent<Car>().SpecWeapon == TypeSpecWeapon.none)
+		if(GetComponent<Car>().SpecWeapon == TypeSpecWeapon.NONE)
 		{
 		}else{
 			weaponSetup.GunShotEffectSetStatus(state);

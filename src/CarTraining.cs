@@ -13,7 +13,7 @@ public class CarTraining : Car
     private void Start()
     {
         controllOn = false;
-        SetTeam(Team.blue);
+        SetTeam(Team.Blue);
         logout = GameObject.Find("LogTextContainer/LogText").GetComponent<HUDText>();
     }
 

@@ -31,7 +31,7 @@ public class ChangeCameraDistance : MonoBehaviour
 		cameraBalancer = GameObject.Find("CameraBalancer").GetComponent<CameraBalancerScript>();
 		// The distance only changes under earth gravity, but the current distance is saved either
 		// way.
-		if (cameraBalancer.typeGravity == TypeGravity.EARTH)
+		if (cameraBalancer.typeGravity == TypeGravity.Normal)
 		{
 			cameraBalancer.distanceAdd = Mathf.Clamp(uiSlider.value * (distanceAddMax - distanceAddMin) + distanceAddMin, distanceAddMin, distanceAddMax);
 		}

@@ -37,7 +37,7 @@ public class ControllerOnOff : MonoBehaviour
 			((Radar)FindObjectOfType(typeof(Radar))).centerObject = transform;
 			transform.Find("NamePlayer").GetComponent<TextMesh>().text = string.Empty;
 			Debug.Log("RCCCarControllerV2>().mobileController2 = true");
-			gameObject.GetComponent<RCCCarControllerV2>().mobileController2 = true;
+			base.gameObject.GetComponent<RCCCarControllerV2>().mobileController2 = true;
 			transform.Find("NamePlayer/CanvasSliderHP/HealthBar/HealthBG").gameObject.SetActive(false);
 			transform.Find("NamePlayer/CanvasSliderHP/HealthBar/HealthBG/HealthFG").gameObject.SetActive(false);
 		}
@@ -80,7 +80,7 @@ public class ControllerOnOff : MonoBehaviour
 	{
 		// Earth gravity turns the shadow on and any other gravity turns it off. The second branch
 		// does not check that a shadow component exists.
-		if ((bool)GetComponentInChildren<FS_ShadowSimple>() && typeGravity == TypeGravity.EARTH)
+		if ((bool)GetComponentInChildren<FS_ShadowSimple>() && typeGravity == TypeGravity.Normal)
 		{
 			FS_ShadowSimple componentInChildren = GetComponentInChildren<FS_ShadowSimple>();
 			componentInChildren.enabled = true;

@@ -21,7 +21,7 @@ public class DropdownClick : MonoBehaviour
 				{
 					switch (type)
 					{
-							case MountedType.weapon:
+							case MountedType.WEAPON:
 								if (weapon.activeSelf){					
 									closeAll();}
 									else
@@ -29,7 +29,7 @@ public class DropdownClick : MonoBehaviour
 									}										
 									weapon.SetActive(true);
 									break;
-							case MountedType.consumable:
+							case MountedType.CONSUMABLE:
 								if (consumable.activeSelf){									
 									closeAll();}
 									else
@@ -38,7 +38,7 @@ public class DropdownClick : MonoBehaviour
 									}
 									consumable.SetActive(true);
 									break;
-							case MountedType.ultUpgrade:
+							case MountedType.ULTUP:
 								if (ultUp.activeSelf){
 									closeAll();}
 									else
@@ -58,13 +58,13 @@ public class DropdownClick : MonoBehaviour
 						dropDown.SetActive(true);
 							switch (type)
 								{
-									case MountedType.weapon:
+									case MountedType.WEAPON:
 										weapon.SetActive(true);
 											break;
-									case MountedType.consumable:
+									case MountedType.CONSUMABLE:
 										consumable.SetActive(true);
 											break;
-									case MountedType.ultUpgrade:
+									case MountedType.ULTUP:
 										ultUp.SetActive(true);
 											break;					
 								}								

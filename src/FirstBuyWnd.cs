@@ -63,8 +63,8 @@ public class FirstBuyWnd : MonoBehaviour {
 		{
 			CsGlobals.Car car = CsGlobals.mySelectedCar.SelectedCar;
 			carHealth.GetComponent<UILabel>().text = car.hp.ToString();
-			carArmor.GetComponent<UILabel>().text = car.speed.ToString();
-			carSpeed.GetComponent<UILabel>().text = car.armor.ToString();
+			carArmor.GetComponent<UILabel>().text = car.armor.ToString();
+			carSpeed.GetComponent<UILabel>().text = car.speed.ToString();
 			carTitle.GetComponent<UILabel>().text = car.title;
 			// Groups digits with spaces, e.g. 1500000 becomes "1 500 000 PELF".
 			carPrice.GetComponent<UILabel>().text = string.Format("{0:# ### ### ###}", car.price) + " PELF";

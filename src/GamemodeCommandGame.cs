@@ -68,7 +68,7 @@ public class GamemodeCommandGame : GamemodeBase
         if (redScore > blueScore)
             return Team.Red;
         // Equal scores, including 0 to 0, give a draw.
-        return Team.Neutral;
+        return Team.None;
     }
 
     public override bool IsUsingTeams()

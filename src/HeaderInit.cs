@@ -70,11 +70,11 @@ public class HeaderInit : MonoBehaviour {
 		// Level 1 or lower plays easy, levels 2 to 4 play normal, and level 5 and up play
 		// impossible.
 		if ( playerLevel < 2 ) {
-			CsGlobals.myOptions.ModeDifficult = CsGlobals.DMode.easy;
+			CsGlobals.myOptions.ModeDifficult = CsGlobals.DMode.EASY;
 		} else if ( playerLevel > 1 && playerLevel < 5 ) {
-			CsGlobals.myOptions.ModeDifficult = CsGlobals.DMode.normal;
+			CsGlobals.myOptions.ModeDifficult = CsGlobals.DMode.MEDIUM;
 		} else {
-			CsGlobals.myOptions.ModeDifficult = CsGlobals.DMode.impossible;
+			CsGlobals.myOptions.ModeDifficult = CsGlobals.DMode.HARD;
 		}
 		string levelName = string.Empty;
 		// Pads to two digits, e.g. 7 shows as "07".

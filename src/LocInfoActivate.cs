@@ -23,6 +23,7 @@ public class LocInfoActivate : MonoBehaviour
             // The title is localized through the key "<name>_Up", which must exist in the
             // localization data.
             LocInfoPanel.transform.Find("LocTitle").GetComponent<UILocalize>().key = area.name + "_Up";
+            LocInfoPanel.transform.Find("LocTitle").GetComponent<UILocalize>().OnLocalize();
             LocInfoPanel.transform.Find("LocInfo").GetComponent<UILabel>().text = area.note;
         }
     }

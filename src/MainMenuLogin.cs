@@ -17,7 +17,12 @@ public class MainMenuLogin : MonoBehaviour
 		SocialManager.Instance.Login(TypeSocial.TypeMobile.ToString(), string.Empty, string.Empty, nickname);
 		while (!SocialManager.Instance.IsLogged)
 			yield return null;
-		PhotonNetwork.playerName = SocialManager.Instance.SocialData[SocialManager.Instance.UserId].NickName;
+		SocialData me = SocialManager.Instance.SocialData[SocialManager.Instance.UserId];
+		PhotonNetwork.playerName = me.NickName;
+		// A first start has no saved car list: the owned cars join it with the default gun, as HeaderInit adds new ones.
+		foreach (CsGlobals.Car car in CsGlobals.carList)
+			if (me.Items[car.name] > 0 && !CsGlobals.myCarList.Exists(x => x.nameCar == car.name))
+				CsGlobals.myCarList.Add(new CsGlobals.MyCar(car.name, "GunMK1", string.Empty));
 		MultiplayerConnector.Instance.Connect();
 	}
 }

@@ -81,7 +81,7 @@ public class MainWnd : MonoBehaviour {
       MountedConsumableEmpty.SetActive(false);  
       MountedConsumable.GetComponent<UISprite>().spriteName = consumableName;
       Fill_ConsumableGrid();
-    } else if(consumable.group == GroupConsumable.UltUpgrade) {
+    } else if(consumable.group == GroupConsumable.UltUp) {
       MountedUltUp.SetActive(true);
       MountedUltUpEmpty.SetActive(false);  
       MountedUltUp.GetComponent<UISprite>().spriteName = consumableName;
@@ -393,7 +393,7 @@ public class MainWnd : MonoBehaviour {
     GameObject item;
     int i = 0;
     foreach(CsGlobals.Consumable consumable in CsGlobals.consumableList) {
-      if(consumable.group == GroupConsumable.UltUpgrade) {
+      if(consumable.group == GroupConsumable.UltUp) {
         consumable.quantity = SM.SocialData[SM.UserId].Items[consumable.name];
         if(SM.SocialData[SM.UserId].Items.ContainsKey(consumable.name) && SM.SocialData[SM.UserId].Items[consumable.name] >= 1) {
           int count = 0;

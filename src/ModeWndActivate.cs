@@ -33,11 +33,11 @@ public class ModeWndActivate : MonoBehaviour
 
         switch (CsGlobals.myCurrentGameMode)
         {
-            case CsGlobals.GameMode.DeathMatch:
+            case CsGlobals.GameMode.Deathmatch:
                 uiDeathMatchSprite.spriteName = ModeWndActivate.inactive;
                 uiDeathMatchLabel.color = Color.black;
                 break;
-            case CsGlobals.GameMode.Command:
+            case CsGlobals.GameMode.TDM:
                 uiCommandSprite.spriteName = ModeWndActivate.inactive;
                 uiCommandLabel.color = Color.black;
                 break;

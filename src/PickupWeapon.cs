@@ -45,7 +45,7 @@ public class PickupWeapon : PickupBase
         InitArea initArea = GameObject.Find("gl").GetComponent<InitArea>();
         typeGravity = initArea.typeGravity;
 
-        if(typeGravity == TypeGravity.Default)
+        if(typeGravity == TypeGravity.Normal)
         {
             transform.localScale = new Vector3(scaleDefTypeGravity, scaleDefTypeGravity, scaleDefTypeGravity);
             // The radius is divided by the scale so the world-space trigger size stays as
@@ -121,7 +121,7 @@ public class PickupWeapon : PickupBase
     {
         
         // A None weapon gives nothing and leaves the pickup available.
-        if (!m_IsPickedUp && typeSpecWeapon != TypeSpecWeapon.None)
+        if (!m_IsPickedUp && typeSpecWeapon != TypeSpecWeapon.NONE)
         {
             Car.SendWeapon(typeSpecWeapon, numberCharges, PhotonNetwork.time);
             SetVisibility(false);

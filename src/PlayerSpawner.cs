@@ -91,7 +91,7 @@ public class PlayerSpawner : MonoBehaviour
 		if (effector.premiumOn)
 		{
 			// A premium percent of 20 gives a factor of 1.2.
-			effector.premiumKoeff= 1f + CsGlobals.consumableList.Find (x => x.typeConsumable == TypeConsumable.Premium).percent/100f;
+			effector.premiumKoeff= 1f + CsGlobals.consumableList.Find (x => x.typeConsumable == TypeConsumable.PremiumAccount).percent/100f;
 		}
 
 
@@ -120,11 +120,11 @@ public class PlayerSpawner : MonoBehaviour
 		Transform[] selectedSpawns;
 		Transform bestSpawn = null;
 
-		if (playerTeam == Team.red)
+		if (playerTeam == Team.Red)
 		{
 			selectedSpawns = RedSpawns; // Если это первый игрок - выбираем красные респавн поинты
 		}
-		else if(playerTeam == Team.blue)
+		else if(playerTeam == Team.Blue)
 		{
 			selectedSpawns = BlueSpawns; // Еесли второй - синие
 		}

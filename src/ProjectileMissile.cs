@@ -263,7 +263,7 @@ public class ProjectileMissile:ProjectileBase{
 
 							// The shooter is never hit. With friendly fire on, any car counts;
 							// otherwise only enemies, or anyone in FFA.
-							if (hit.collider.gameObject.GetComponent<PhotonView> ().viewID != Owner.GetComponent<PhotonView> ().viewID && (_friendlyFire ? hitCar.GetComponent<Car>() != null : m_Owner.Team == Team.FFA || hitCar.Team != m_Owner.Team)) {
+							if (hit.collider.gameObject.GetComponent<PhotonView> ().viewID != Owner.GetComponent<PhotonView> ().viewID && (_friendlyFire ? hitCar.GetComponent<Car>() != null : m_Owner.Team == Team.None || hitCar.Team != m_Owner.Team)) {
                                 
                                 if (typeSpecWeapon == TypeSpecWeapon.SnakeUlt)
                                 {
@@ -323,7 +323,7 @@ public class ProjectileMissile:ProjectileBase{
             float distance = Vector3.Distance(hit.point, go.transform.position);
             if (distance < carUlt.aoeRadius && go.GetComponent<Car>()!= m_Owner)
             {
-                if (go.GetComponent<Car>().Team == Team.FFA || go.GetComponent<Car>().Team != m_Owner.Team)
+                if (go.GetComponent<Car>().Team == Team.None || go.GetComponent<Car>().Team != m_Owner.Team)
                 {
                     if (go.GetComponent<Car>() != hit.collider.gameObject.GetComponent<Car>() || hit.collider.gameObject.GetComponent<Car>() == null)
                     {
@@ -400,7 +400,7 @@ public class ProjectileMissile:ProjectileBase{
             {
                 if (go != null)
                 {
-                    if (projectileBase.Owner.gameObject != go && (_friendlyFire ? (go.GetComponent<Car>() != null) : (go.GetComponent<Car>().Team != projectileBase.Owner.Team || projectileBase.Owner.Team == Team.FFA)))
+                    if (projectileBase.Owner.gameObject != go && (_friendlyFire ? (go.GetComponent<Car>() != null) : (go.GetComponent<Car>().Team != projectileBase.Owner.Team || projectileBase.Owner.Team == Team.None)))
                     {
                         
                         tmpDistance = (go.transform.position - projectileBase.Owner.transform.position).magnitude;
@@ -472,7 +472,7 @@ public class ProjectileMissile:ProjectileBase{
                 Car hitCar = collision.collider.gameObject.GetComponent<Car>();
 					Debug.Log("missle2 " + collision.collider.tag + "   " + collision.collider.name);
 
-					if (collision.collider.gameObject.GetComponent<PhotonView> ().viewID != Owner.GetComponent<PhotonView> ().viewID && (_friendlyFire ? hitCar.GetComponent<Car>() != null : m_Owner.Team == Team.FFA || hitCar.Team != m_Owner.Team)) {
+					if (collision.collider.gameObject.GetComponent<PhotonView> ().viewID != Owner.GetComponent<PhotonView> ().viewID && (_friendlyFire ? hitCar.GetComponent<Car>() != null : m_Owner.Team == Team.None || hitCar.Team != m_Owner.Team)) {
                     
 					Debug.Log("missle2 new target " + hitCar);
 					target = hitCar.transform; 

@@ -388,7 +388,7 @@ public class ShopWndActivate : MonoBehaviour {
                 RefreshSelWeapon(currentMyCar.mountedWeaponName);
                 transform.Find("WikiInfoPanelWeapon").GetComponent<WikiInfoActivate>().RefreshItemInfo(currentMyCar.mountedWeaponName, ClassWeapons.Weapon);
             } else {
-                transform.Find("WikiInfoPanelWeapon").GetComponent<WikiInfoActivate>().RefreshItemInfo(string.Empty, ClassWeapons.NoneType);
+                transform.Find("WikiInfoPanelWeapon").GetComponent<WikiInfoActivate>().RefreshItemInfo(string.Empty, ClassWeapons.None);
                 if (goSelWeapon != null) {
                     goSelWeapon.transform.Find("Background").gameObject.SetActive(false);
                 }

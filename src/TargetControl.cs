@@ -141,7 +141,7 @@ public class TargetControl : MonoBehaviour
 
             bot.AddComponent<BotMoveAI>().curentTarget = Car.LocalPlayer.gameObject;
             bot.GetComponent<Car>().SendBaseWeapon(BaseWeapons.Cal50);
-            bot.GetComponent<Car>().SetTeam(Team.blue);
+            bot.GetComponent<Car>().SetTeam(Team.Blue);
             bot.GetComponent<Car>().NickName = "Bot";
             bot.transform.Find("NamePlayer").GetComponent<TextMesh>().text = "Bot";
         }

@@ -115,7 +115,7 @@ public class WikiSwipe : MonoBehaviour {
                         for (int i = 0; i < CsGlobals.consumableConsumableList.Count; i++) {
                             // Only Repairs entries can match, but the neighbour chosen by i - 1 or
                             // i + 1 comes from the whole list, so it may belong to another group.
-                            if (CsGlobals.consumableConsumableList[i].name == wiki.prevConsumableName && CsGlobals.consumableConsumableList[i].group == GroupConsumable.Repairs) {
+                            if (CsGlobals.consumableConsumableList[i].name == wiki.prevConsumableName && CsGlobals.consumableConsumableList[i].group == GroupConsumable.Consumable) {
                                 if (lp.x > fp.x) {
                                     if (i == 0) {
                                         consumableWiki.GetComponent<WikiConsumable>().RefreshPanel(CsGlobals.consumableConsumableList[CsGlobals.consumableConsumableList.Count - 1].name);

@@ -179,7 +179,7 @@ public class WikiWnd : MonoBehaviour
 
         foreach (CsGlobals.Consumable consumable in CsGlobals.consumableList) {
             // Only Repairs consumables are listed, matching the filter used when swiping.
-            if (consumable.group == GroupConsumable.Repairs) {
+            if (consumable.group == GroupConsumable.Consumable) {
                 newObj = Instantiate(ModuleConsumableItemPrefab) as GameObject;
                 newObj.transform.parent = ConsumableGrid.transform;
                 newObj.transform.localPosition = new Vector3(435 * (count), 0, 0);

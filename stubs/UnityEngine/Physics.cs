@@ -96,7 +96,7 @@ namespace UnityEngine
 	public struct JointSpring { public float spring, damper, targetPosition; }
 	public struct WheelHit { public Vector3 point, normal, forwardDir, sidewaysDir; public Collider collider; public float force, forwardSlip, sidewaysSlip; }
 
-	/// <summary>A suspension ray down from the wheel center (radius + suspensionDistance long); rpm follows the body's velocity at the wheel.</summary>
+	/// <summary>A suspension ray down from the wheel center (radius + suspensionDistance long), with no contact before the physics has stepped the wheel once, as in Unity; rpm follows the body's velocity at the wheel.</summary>
 	public class WheelCollider : Collider
 	{
 		public Vector3 center;
@@ -108,6 +108,7 @@ namespace UnityEngine
 		public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
 		public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
 		float spin;
+		bool stepped;
 
 		float worldRadius { get { return Math.Abs(radius) * maxScale; } }
 		Quaternion steered { get { return transform.rotation * Quaternion.Euler(0f, steerAngle, 0f); } }
@@ -129,6 +130,7 @@ namespace UnityEngine
 		public bool GetGroundHit(out WheelHit hit)
 		{
 			hit = new WheelHit();
+			if (!stepped) return false;
 			Transform t = transform;
 			Vector3 o = t.TransformPoint(center), down = -t.up;
 			float travel = suspensionDistance * absScale.y, len = travel + worldRadius;
@@ -154,7 +156,7 @@ namespace UnityEngine
 			quat = steered * Quaternion.Euler(spin, 0f, 0f);
 		}
 
-		internal void Spin(float dt) { spin = (spin + rpm * 6f * dt) % 360f; }
+		internal void Spin(float dt) { stepped = true; spin = (spin + rpm * 6f * dt) % 360f; }
 	}
 
 	public class Rigidbody : Component

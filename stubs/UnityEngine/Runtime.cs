@@ -243,7 +243,9 @@ namespace UnityEngine
 		public string text { get; private set; } = "";
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
+		/// <summary>As in Unity, a download is never done in the frame it starts: from the next frame on.</summary>
+		public bool isDone { get { return Time.frameCount > frame; } }
+		readonly int frame = Time.frameCount;
 		public float progress { get { return 1f; } }
 
 		public WWW(string url)

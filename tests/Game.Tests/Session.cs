@@ -11,9 +11,9 @@ public sealed class Session : IDisposable
 	public readonly Host Host;
 	readonly StringWriter output = new StringWriter();
 
-	public Session(string server = null)
+	public Session(string server = null, bool dev = false)
 	{
-		Host = new Host(server, output);
+		Host = new Host(server, output) { DevMode = dev };
 		Host.Start();
 	}
 
