@@ -17,6 +17,8 @@ public class Host : IDisposable
 	public readonly List<string> Log = new List<string>();
 	/// <summary>The game's developer build (CsGlobals.isDevMode), --dev at the start.</summary>
 	public bool DevMode;
+	/// <summary>The first scene, "MainMenu" unless --scene names another (as the editor plays any scene).</summary>
+	public string StartScene = "MainMenu";
 
 	public Host(string serverUrl, TextWriter output)
 	{
@@ -42,7 +44,7 @@ public class Host : IDisposable
 		CsGlobals.isDevMode = DevMode;
 		UnityEngine.Random.InitState(1);
 		Scenes.Register();
-		Application.LoadLevel("MainMenu");
+		Application.LoadLevel(StartScene);
 	}
 
 	/// <summary>The game's static state as a new process has it: defaults, then each static constructor run again (called through its pointer, as the runtime runs one only once).</summary>

@@ -5,9 +5,13 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string server = null;
-		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--server") server = args[i + 1];
-		using (var host = new Host(server, Console.Out) { DevMode = Array.IndexOf(args, "--dev") >= 0 })
+		string server = null, scene = "MainMenu";
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--server") server = args[i + 1];
+			if (args[i] == "--scene") scene = args[i + 1];
+		}
+		using (var host = new Host(server, Console.Out) { DevMode = Array.IndexOf(args, "--dev") >= 0, StartScene = scene })
 		{
 			host.Start();
 			Console.WriteLine("Type commands (frames N, wait S, click PATH, press/release PATH, key/hold/unhold NAME, axis NAME V, touch PHASE X Y, send PATH MESSAGE [ARG], get PATH COMPONENT MEMBER, show [PATH], scene, quit).");

@@ -10,6 +10,12 @@ public static class Scenes
 		foreach (CsGlobals.BattleArea area in CsGlobals.battleAreaList)
 			if (area.name != "Tutorial") Engine.RegisterScene(area.name, MapScene.Build);
 		Engine.RegisterScene("Tutorial", Tutorial);
+		// A map played with no server, as the editor plays a scene: OfflineMode drives the current (or first) car.
+		Engine.RegisterScene("OfflineMode", () =>
+		{
+			if (CsGlobals.myCurrentCar == null) CsGlobals.myCurrentCar = new CsGlobals.MyCurrentCar(CsGlobals.carList[0].name);
+			MapScene.Build();
+		});
 		Prefabs.Register();
 	}
 

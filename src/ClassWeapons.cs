@@ -1,16 +1,17 @@
 /// <summary>
 /// The kind of damage source. The int value travels in OnGunHit2, where some callers pass plain
-/// numbers: 1 is SpecWeapon, 3 is Ult, 5 is Other. ToString also names a car's gun point.
+/// numbers: 0 is the base gun (Firearms), 1 is SpecWeapon, 3 is Ult, 5 is Other. ToString also
+/// names a car's gun point.
 /// </summary>
 public enum ClassWeapons
 {
-	None = 0,
+	Firearms = 0,
 	SpecWeapon = 1,
 	Gun = 2,
 	Ult = 3,
 	Main = 4,
 	Other = 5,
-	Firearms = 6,
+	None = 6,
 	Melee = 7,
 	AOE = 8,
 	ControlledExplosion = 9,

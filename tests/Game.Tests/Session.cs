@@ -11,9 +11,9 @@ public sealed class Session : IDisposable
 	public readonly Host Host;
 	readonly StringWriter output = new StringWriter();
 
-	public Session(string server = null, bool dev = false)
+	public Session(string server = null, bool dev = false, string scene = "MainMenu")
 	{
-		Host = new Host(server, output) { DevMode = dev };
+		Host = new Host(server, output) { DevMode = dev, StartScene = scene };
 		Host.Start();
 	}
 
