@@ -60,6 +60,8 @@ public static class MapScene
 		GameObject camera = Prefabs.Node("MainCamera", balancer, typeof(Camera), typeof(RCCCarCamera), typeof(RCCCameraOrbit), typeof(CameraCarFollow));
 		camera.tag = "MainCamera";
 		camera.GetComponent<RCCCarCamera>().enabled = false;
+		ModeObjects.Build(camera);
+		WeaponPrefabs.Place(camera.transform);
 		Prefabs.Node("HUD", null);
 		Prefabs.Node("LogTextContainer/LogText", null, typeof(HUDText));
 		Prefabs.Node("LogDamageContainer/logoutDamageText", null, typeof(HUDText));
@@ -90,7 +92,8 @@ public static class MapScene
 			turn.GetComponent<UIButton>().onClick.Add(new EventDelegate(turn, "InPlaceRevers"));
 		}
 		Prefabs.Node("GamemodeManager", null, typeof(GamemodeManager));
-		PlayerSpawner spawner = Prefabs.Node("PlayerSpawner", null, typeof(PlayerSpawner), typeof(BotSpawner)).GetComponent<PlayerSpawner>();
+		PlayerSpawner spawner = Prefabs.Node("PlayerSpawner", null, typeof(PlayerSpawner)).GetComponent<PlayerSpawner>();
+		if (Application.loadedLevelName != "Tutorial") spawner.gameObject.AddComponent<BotSpawner>(); // the training bot drives to TrainingPickups instead
 		spawner.RedSpawn = Spawns(spawner.transform, "RedSpawn", new Vector3(-200f, 0.5f, 0f));
 		spawner.BlueSpawn = Spawns(spawner.transform, "BlueSpawn", new Vector3(200f, 0.5f, 0f));
 		spawner.NoneSpawn = Spawns(spawner.transform, "NoneSpawn", new Vector3(0f, 0.5f, 0f));

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>The prefab builders: every car of the data file, the base guns, the HUD text and the effects, with blank art.</summary>
+/// <summary>The prefab builders: every car of the data file, the base guns, the HUD text and the effects, with blank art; WeaponPrefabs adds the spec weapons and ults.</summary>
 public static class Prefabs
 {
 	/// <summary>The car's children (path, components), as Car and its scripts look them up; wheels are added apart.</summary>
@@ -16,7 +16,7 @@ public static class Prefabs
 		new object[] { "Effects/WaterShieldMobile", Vector3.zero },
 		new object[] { "Effects/BigBang/BurningCar", Vector3.zero, typeof(ParticleSystem) },
 		new object[] { "Weapons", Vector3.zero, typeof(AudioSource) },
-		new object[] { "Chassis/SpecWeapons", Vector3.zero },
+		new object[] { "Chassis/SpecWeapons", new Vector3(0f, 0.3f, 0f) },
 		new object[] { "Chassis/Gun_point_up", new Vector3(0f, 1f, 0f) },
 		new object[] { "COM", Vector3.zero },
 		new object[] { "NamePlayer", new Vector3(0f, 2.5f, 0f), typeof(TextMesh) },
@@ -24,13 +24,20 @@ public static class Prefabs
 		new object[] { "NamePlayer/CanvasSliderHP/HealthBar/HealthBG/HealthFG", Vector3.zero, typeof(UnityEngine.UI.Image) },
 		new object[] { "Shadow", Vector3.zero, typeof(FS_ShadowSimple) },
 	};
-	/// <summary>The effects (name, components): the car's explosion and burning wheels, the gun's shot and its hits.</summary>
+	/// <summary>The effects (name, components): the car's explosion and burning wheels, the guns' shots, muzzle flash and hits, the projectiles' hit, the screen fire, Buffalo's blast and Claw's bubble.</summary>
 	static readonly object[][] effects =
 	{
 		new object[] { "Explosion", typeof(ParticleSystem), typeof(DestroyByTimer) },
 		new object[] { "FireWheel", typeof(ParticleSystem), typeof(Rigidbody) },
 		new object[] { "GunShot", typeof(ParticleSystem) },
 		new object[] { "Impact", typeof(ParticleSystem), typeof(DestroyByTimer) },
+		new object[] { "SpecShot", typeof(ParticleSystem), typeof(GunParticles), typeof(LaunchTrail), typeof(TrailRenderer) },
+		new object[] { "Muzzle", typeof(ParticleSystem), typeof(EnableDeactiveFX) },
+		new object[] { "SpecImpact", typeof(ParticleSystem), typeof(CFX_AutoDestructShuriken) },
+		new object[] { "MissileHit", typeof(ParticleSystem), typeof(DestroyWhenParticlesAreDone) },
+		new object[] { "ScreenFire", typeof(ParticleSystem) },
+		new object[] { "BuffaloBlast", typeof(DistortionCoreMove), typeof(DestroyByTimer) },
+		new object[] { "Bubble", typeof(SphereCollider), typeof(BableTouch) },
 	};
 	static readonly string[] wheels = { "FL", "FR", "RL", "RR" };
 
@@ -39,10 +46,19 @@ public static class Prefabs
 		foreach (CsGlobals.Car car in CsGlobals.carList)
 			Engine.RegisterPrefab(car.name, () => Car(car));
 		foreach (CsGlobals.Weapon weapon in CsGlobals.weaponList)
-			Engine.RegisterPrefab("Weapons/" + weapon.name, Gun);
+			Engine.RegisterPrefab("Weapons/" + weapon.name, () => Gun("GunShot", "Impact"));
 		Engine.RegisterPrefab("Prefabs/GUI/HUDText", () => Node("HUDText", null, typeof(HUDText)));
 		foreach (object[] effect in effects)
-			Engine.RegisterPrefab("Effects/" + effect[0], () => Node((string)effect[0], null, Types(effect, 1)));
+			Engine.RegisterPrefab("Effects/" + effect[0], () => Effect(effect));
+		WeaponPrefabs.Register();
+	}
+
+	/// <summary>An effect of the table; a trail that flies to the hit starts with an empty speed curve (full speed), a collider is a trigger.</summary>
+	static GameObject Effect(object[] row)
+	{
+		GameObject go = Node((string)row[0], null, Types(row, 1));
+		if (go.GetComponent<LaunchTrail>()) go.GetComponent<LaunchTrail>().Acceleration = new AnimationCurve();
+		return go.GetComponent<Collider>() ? WeaponPrefabs.Trigger(go, 3f) : go;
 	}
 
 	/// <summary>The object at a path under a parent (a root without one), made with the missing objects on the way, given these components.</summary>
@@ -109,22 +125,23 @@ public static class Prefabs
 		bang.burningCar = go.transform.Find("Effects/BigBang/BurningCar").gameObject;
 		foreach (string off in new[] { "Effects/ExplosionRadius", "Effects/WaterShieldMobile", "Effects/BigBang/BurningCar" })
 			go.transform.Find(off).gameObject.SetActive(false);
+		WeaponPrefabs.Ult(go, data);
 		return go;
 	}
 
-	/// <summary>A base gun: a WeaponSetup that mounts a blank gun model on top of the car, with a shot effect at its muzzle.</summary>
-	static GameObject Gun()
+	/// <summary>A gun: a WeaponSetup that mounts a blank gun model on top of the car, with these shot and hit effects.</summary>
+	public static GameObject Gun(string shot, string impact)
 	{
 		GameObject model = Node("GunModel", null);
 		Node("join_weapon_up", model.transform);
-		Node("join_fire_smoke_point", model.transform).transform.localPosition = new Vector3(0f, 0f, 1f);
+		Node("join_fire_smoke_point", model.transform).transform.localPosition = new Vector3(-1f, 0.3f, 0f);
 		WeaponSetup setup = Node("Gun", null, typeof(WeaponSetup)).GetComponent<WeaponSetup>();
 		setup.classWeapons = ClassWeapons.Main;
 		setup.seatMount = SeatMountWeapons.Top;
 		setup.OnAutoTarget = true;
 		setup.weaponPrefab = model;
-		setup.gunShotEffect = (GameObject)Resources.Load("Effects/GunShot");
-		setup.BImpactFXCar = setup.BImpactFXGround = (GameObject)Resources.Load("Effects/Impact");
+		setup.gunShotEffect = (GameObject)Resources.Load("Effects/" + shot);
+		setup.BImpactFXCar = setup.BImpactFXGround = (GameObject)Resources.Load("Effects/" + impact);
 		return setup.gameObject;
 	}
 }

@@ -9,7 +9,7 @@ public static class Scenes
 		Engine.RegisterScene("Menu", MenuScene.Build);
 		foreach (CsGlobals.BattleArea area in CsGlobals.battleAreaList)
 			if (area.name != "Tutorial") Engine.RegisterScene(area.name, MapScene.Build);
-		Engine.RegisterScene("Tutorial", Tutorial);
+		Engine.RegisterScene("Tutorial", TutorialScene.Build);
 		// A map played with no server, as the editor plays a scene: OfflineMode drives the current (or first) car.
 		Engine.RegisterScene("OfflineMode", () =>
 		{
@@ -36,9 +36,5 @@ public static class Scenes
 			dev.AddComponent<TestApi>();
 		}
 		new GameObject("MainMenu").AddComponent<MainMenuLogin>();
-	}
-
-	static void Tutorial()
-	{
 	}
 }

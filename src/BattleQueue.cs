@@ -14,6 +14,8 @@ public class BattleQueue : MonoBehaviour
 		if (PhotonNetwork.room != null)
 			return;
 		MultiplayerConnector.Instance.enterBattleQueue();
+		// The server's room for this battle's results; ChoiceOfLoaction hands its id to the map.
+		SocialManager.Instance.RoomData("create");
 		StartCoroutine(Wait());
 	}
 

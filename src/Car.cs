@@ -1562,6 +1562,10 @@ public class Car : CarBase
 				case TypeSpecWeapon.DarkMine:
 				case TypeSpecWeapon.Storm:
 				case TypeSpecWeapon.SpiderMine:
+				case TypeSpecWeapon.oilSprayer:
+				case TypeSpecWeapon.supershield:
+				case TypeSpecWeapon.Turbo:
+				case TypeSpecWeapon.X2:
 					objSpecWeapon = getSpecialWeapon("SpecWeapons/" + typeSpecWeapon);
 					objSpecWeapon.transform.parent = transform.Find("Chassis/SpecWeapons").transform;
 					objSpecWeapon.transform.localPosition = new Vector3(0, 0, 0);
@@ -1599,10 +1603,10 @@ public class Car : CarBase
 				case TypeSpecWeapon.BlackDeath:
 				case TypeSpecWeapon.HomingMissile:
 				case TypeSpecWeapon.Firework:
-					objSpecWeapon = getSpecialWeapon("SpecWeapons/" + typeSpecWeapon + "Launcher");
-					objSpecWeapon.transform.parent = transform.Find("Chassis/SpecWeapons").transform;
-					objSpecWeapon.transform.localPosition = new Vector3(0f, 0f, 0f);
-					objSpecWeapon.transform.localEulerAngles = Vector3.zero;
+					objSpecWeaponLauncher = getSpecialWeapon("SpecWeapons/" + typeSpecWeapon + "Launcher");
+					objSpecWeaponLauncher.transform.parent = transform.Find("Chassis/SpecWeapons").transform;
+					objSpecWeaponLauncher.transform.localPosition = new Vector3(0f, 0f, 0f);
+					objSpecWeaponLauncher.transform.localEulerAngles = Vector3.zero;
 					break;
 			}
 		}

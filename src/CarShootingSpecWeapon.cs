@@ -137,7 +137,7 @@ public class CarShootingSpecWeapon : CarBase
 				return;
 			}
 		}else{
-			if(!IsShooting || Car.botCar.SpecWeapon == 0 || Car.botCar.NumberChargesSpecWeapon <= 0){
+			if(!IsShooting || (Car.botCar = car).SpecWeapon == 0 || Car.botCar.NumberChargesSpecWeapon <= 0){
 				IsShooting = false;
 				return;
 			}
@@ -258,7 +258,7 @@ public class CarShootingSpecWeapon : CarBase
 		}
 
 		
-		if(Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.gun ||Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.missile || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.pulse || 
+		if(Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.gun ||Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.HomingMissile || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.pulse || 
 		   Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.oilSpray || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.pulseLeft || 
 		   Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.pulseRight || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.bomb)
 		{
@@ -342,7 +342,7 @@ public class CarShootingSpecWeapon : CarBase
 
 	public void BotShooting(TypeSpecWeapon _typeSpecWeapon)
 	{
-		if(Car.botCar.SpecWeapon == TypeSpecWeapon.gun ||Car.botCar.SpecWeapon == TypeSpecWeapon.missile || Car.botCar.SpecWeapon == TypeSpecWeapon.pulse || 
+		if(Car.botCar.SpecWeapon == TypeSpecWeapon.gun ||Car.botCar.SpecWeapon == TypeSpecWeapon.HomingMissile || Car.botCar.SpecWeapon == TypeSpecWeapon.pulse || 
 		   Car.botCar.SpecWeapon == TypeSpecWeapon.oilSpray || Car.botCar.SpecWeapon == TypeSpecWeapon.pulseLeft || 
 		   Car.botCar.SpecWeapon == TypeSpecWeapon.pulseRight || Car.botCar.SpecWeapon == TypeSpecWeapon.bomb){
 			bool _bLastShell = (Car.botCar.NumberChargesSpecWeapon <= 0 ? true : false);

@@ -59,7 +59,7 @@ public class NimbleSpear : MonoBehaviour
 
     private void explode()
     {
-        hitedTarget.GetComponent<PhotonView>().RPC("OnGunHit2", PhotonTargets.All, 0, 75.0f, ownerID, 3, string.Empty);
+        hitedTarget.GetComponent<PhotonView>().RPC("OnGunHit2", PhotonTargets.All, 75.0f, 0, ownerID, 3, string.Empty);
         GetComponent<PhotonView>().RPC("createExplosion", PhotonTargets.All, transform.position.x, transform.position.y, transform.position.z);
     }
 
@@ -112,7 +112,7 @@ public class NimbleSpear : MonoBehaviour
                                     // it stays at the contact spot on the car.
                                     transform.position = hit.point;
                                     Car carScript = hit.collider.gameObject.GetComponent<Car>();
-                                    carScript.gameObject.GetComponent<PhotonView>().RPC("OnGunHit2", PhotonTargets.All, 75.0f, ownerID, 3, string.Empty);
+                                    carScript.gameObject.GetComponent<PhotonView>().RPC("OnGunHit2", PhotonTargets.All, 75.0f, 0, ownerID, 3, string.Empty);
                                     hitedTarget = carScript.gameObject;
                                     // Parenting by view ID on every client makes the spear ride
                                     // along with the hit car. setParent also switches off
@@ -145,7 +145,7 @@ public class NimbleSpear : MonoBehaviour
             {
                 isHit = true;
                 stick();
-                other.gameObject.GetComponent<PhotonView>().RPC("OnGunHit2", PhotonTargets.All, 75.0f, ownerID, 3, string.Empty);
+                other.gameObject.GetComponent<PhotonView>().RPC("OnGunHit2", PhotonTargets.All, 75.0f, 0, ownerID, 3, string.Empty);
                 hitedTarget = other.gameObject;
                 GetComponent<PhotonView>().RPC("setParent", PhotonTargets.All, other.gameObject.GetComponent<PhotonView>().viewID);
             }

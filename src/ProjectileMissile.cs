@@ -56,12 +56,11 @@ public class ProjectileMissile:ProjectileBase{
         if (GetComponent<PhotonView>().isMine && GameObject.Find("UIRootArea/AutocannonAIM").GetComponent<CarAim>() != null)
             _friendlyFire = GameObject.Find("UIRootArea/AutocannonAIM").GetComponent<CarAim>().friendlyFire;
 
-        // Ultimate projectiles read their settings from the car entry whose name is the weapon
-        // name without "Ult", for example ClawUlt reads the Claw entry. If no entry matches, Find
-        // returns null and the next line throws.
+        // Ultimate projectiles read their settings from the entry of the car they sit on (the
+        // root, without "(Clone)").
         if (typeSpecWeapon == TypeSpecWeapon.ClawUlt || typeSpecWeapon == TypeSpecWeapon.SnakeUlt || typeSpecWeapon == TypeSpecWeapon.BinaryUlt || typeSpecWeapon == TypeSpecWeapon.FireUlt || typeSpecWeapon == TypeSpecWeapon.GuepardUlt)
         {
-            CsGlobals.Car weaponSettings = CsGlobals.carList.Find(x => x.name == typeSpecWeapon.ToString().Replace("Ult", string.Empty));
+            CsGlobals.Car weaponSettings = CsGlobals.carList.Find(x => x.name == transform.root.name.Replace("(Clone)", string.Empty));
             damage =  weaponSettings.damage_from_ultimates;
             element = weaponSettings.carElement;
 		    damageDoT = weaponSettings.damageDoT;

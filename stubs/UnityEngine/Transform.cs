@@ -24,6 +24,8 @@ namespace UnityEngine
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
+			for (Transform t = p; t != null; t = t.parentTr)
+				if (t == this) { Debug.LogError("Can't set the parent of " + go.name + " to itself or one of its children"); return; }
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			bool wasActive = go.activeInHierarchy;
 			if (parentTr != null) parentTr.children.Remove(this);

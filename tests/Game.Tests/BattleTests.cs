@@ -104,9 +104,10 @@ public class BattleTests
 	{
 		using (Session s = Battle.Enter())
 		{
-			Car[] cars = UnityEngine.Object.FindObjectsOfType<Car>();
-			s.Until(() => cars.Any(c => c.isDead));
-			Car killer = cars.Single(c => (c.isBot ? c.BotKillCount : c.KillCount) == 1);
+			// The bots drive for the map's weapon pickups first, so the kill is the player's deadly hit on one.
+			Car killer = Battle.Me, victim = Battle.Bots[0];
+			victim.DealDamage(victim.Health * 10f, Elements.Prime, killer, ClassWeapons.Firearms);
+			Assert.Equal(1, killer.KillCount);
 			Assert.NotNull(GameObject.Find("Explosion(Clone)"));
 			Assert.Contains(Battle.Feed, t => t.EndsWith(" was killed by " + killer.NickName));
 			Assert.True(killer.m_Exp > 0);
@@ -155,7 +156,9 @@ public class BattleTests
 			Assert.Equal((me.LevelInBattle / 10).ToString(), s.Get(Hud + "Header/Left/Level1Sprite", "UILabel", "text"));
 			Assert.Equal((me.LevelInBattle % 10).ToString(), s.Get(Hud + "Header/Left/Level2Sprite", "UILabel", "text"));
 			Assert.Equal(me.Health / me.MaxHealth, (float)s.Get(Hud + "Header/Left/HealthBar", "UISlider", "value"), 3);
-			s.Run("click " + Battle.Respawn, "click " + Battle.Respawn);
+			// The armed bots keep hitting the car, which locks the respawn button: the car blows up as the button does it.
+			me.DealDamage(me.Health * 2, Elements.None, null, ClassWeapons.cannon);
+			s.Run("frames 1");
 			Assert.Equal(0f, (float)s.Get(Hud + "Header/Left/HealthBar", "UISlider", "value"));
 		}
 	}

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The battle's spec weapons and ultimates as the player uses them: the map's pickups, the fire and ult buttons; the bots hold back their own ultimates and spec weapons.</summary>
+public static class Arms
+{
+	public const string Fire = Battle.Hud + "FireButton", Ult = Battle.Hud + "UltraButton", Bar = Battle.Hud + "FireProgressbar";
+
+	/// <summary>Into the deathmatch map in this car, owned with the first gun.</summary>
+	public static Session Enter(string car = "Snake")
+	{
+		var s = new Session();
+		s.Run("frames 40");
+		if (!CsGlobals.myCarList.Exists(c => c.nameCar == car)) CsGlobals.myCarList.Add(new CsGlobals.MyCar(car, "GunMK1", string.Empty));
+		CsGlobals.myCurrentCar = new CsGlobals.MyCurrentCar(car);
+		s.Run("click UIRoot/BattleButton", "wait 11", "frames 2");
+		foreach (Car bot in Battle.Bots)
+		{
+			bot.GetComponent<BotShoot>().isUltShoot = false;
+			bot.GetComponent<CarShootingSpecWeapon>().enabled = false;
+		}
+		return s;
+	}
+
+	public static PickupWeapon Pickup(TypeSpecWeapon type) { return Host.Find("WeaponPickups/" + type).GetComponent<PickupWeapon>(); }
+
+	/// <summary>Drives the player's car over the map's pickup of this weapon, set down a few metres ahead of it (and put back after).</summary>
+	public static void Pick(this Session s, TypeSpecWeapon type)
+	{
+		Car me = Battle.Me;
+		PickupWeapon pickup = Pickup(type);
+		s.Until(() => pickup.CanBePickedUpBy(me));
+		Vector3 at = pickup.transform.position;
+		pickup.transform.position = me.transform.position + me.transform.forward * 6f;
+		s.Run("axis Vertical 1");
+		s.Until(() => me.SpecWeapon == type, "frames 2");
+		s.Run("axis Vertical 0");
+		pickup.transform.position = at;
+	}
+
+	/// <summary>Bots set down still (stunned) this far ahead of the player's car, and aside, facing its way; then the guns take aim.</summary>
+	public static Car[] Ahead(this Session s, params float[] metresAside)
+	{
+		Transform me = Battle.Me.transform;
+		Car[] bots = Battle.Bots.Take(metresAside.Length / 2).ToArray();
+		for (int i = 0; i < bots.Length; i++)
+		{
+			bots[i].transform.position = me.position + me.forward * metresAside[2 * i] + me.right * metresAside[2 * i + 1];
+			bots[i].transform.rotation = me.rotation;
+			bots[i].GetComponent<Rigidbody>().velocity = Vector3.zero;
+			bots[i].SendStunOn(30f);
+		}
+		s.Run("wait 0.6");
+		Assert.Same(bots[0].gameObject, Battle.Me.autocannonAimTarget);
+		return bots;
+	}
+
+	/// <summary>Runs frames until the projectile is back on its car; the cars' healths just before it hit.</summary>
+	public static float[] Flight(this Session s, Transform projectile, params Car[] cars)
+	{
+		float[] before = null;
+		for (int i = 0; i < 200 && (before == null || projectile.parent == null); i++)
+		{
+			before = cars.Select(c => c.Health).ToArray();
+			s.Run("frames 1");
+		}
+		Assert.NotNull(projectile.parent);
+		return before;
+	}
+
+	public static bool Active(this Car car, string path) { return car.transform.Find(path).gameObject.activeSelf; }
+}
+
+public class WeaponTests
+{
+	[Fact]
+	public void APickedUpFlamethrowerShowsOnTheHudHitsTheAimedBotReloadsItsMagazineAndThePickupComesBack()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me;
+			PickupWeapon pickup = Arms.Pickup(TypeSpecWeapon.Flamethrower);
+			s.Pick(TypeSpecWeapon.Flamethrower);
+			float picked = Time.time;
+			Assert.Equal(5, me.NumberChargesSpecWeapon);
+			Assert.Equal("Flamethrower", s.Get(Battle.Hud + "SpecWeaponIcon", "UISprite", "spriteName"));
+			Assert.False(pickup.GetComponentInChildren<Renderer>().enabled);
+			Car bot = s.Ahead(15f, 0f)[0];
+			WeaponSetup gun = me.objSpecWeapon.GetComponent<WeaponSetup>();
+			Assert.Equal(0.95f, (float)s.Get(Arms.Bar, "UISlider", "value"), 3);
+			float health = bot.Health;
+			s.Run("press " + Arms.Fire, "wait 1");
+			Assert.True(bot.Health < health - 50f);
+			Assert.Contains(gun.gunShotEffectsList, fx => fx.GetComponent<ParticleSystem>().isPlaying);
+			Assert.Contains(bot.GetComponentsInChildren<Transform>(), t => t.name == "SpecImpact(Clone)");
+			Assert.Contains(gun.gunShotEffectsList, fx => fx.transform.parent == null);
+			s.Until(() => gun.m_numberRoundsCartridge == 0, "frames 5");
+			s.Run("wait 1.5");
+			Assert.False(Host.Find(Arms.Fire).GetComponent<UIButton>().isEnabled);
+			Assert.InRange((float)s.Get(Arms.Bar, "UISlider", "value"), 0.6f, 0.9f);
+			s.Until(() => gun.m_numberRoundsCartridge == 50, "frames 5");
+			Assert.True(Host.Find(Arms.Fire).GetComponent<UIButton>().isEnabled);
+			Assert.True(pickup.CanBePickedUpBy(me) && pickup.GetComponentInChildren<Renderer>().enabled);
+			Assert.Contains(Host.Find("PoolController").GetComponentsInChildren<Transform>(true), t => t.name == "SpecImpact(Clone)");
+			Assert.True(Time.time - picked > 5f);
+		}
+	}
+
+	[Fact]
+	public void AHomingMissileFliesToTheAimedBotHitsItAndTheCarsAroundAndShowsItsHit()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me;
+			s.Pick(TypeSpecWeapon.HomingMissile);
+			Car[] bots = s.Ahead(20f, 0f, 20f, 4f, 40f, 20f);
+			Transform missile = me.transform.Find("Chassis/SpecWeapons/HomingMissile(Clone)");
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+			Assert.Null(missile.parent);
+			float[] before = s.Flight(missile, bots);
+			Assert.True(before[0] - bots[0].Health > 150f);
+			Assert.True(before[1] - bots[1].Health > 50f);
+			Assert.Equal(before[2], bots[2].Health);
+			Assert.True(Vector3.Distance(GameObject.Find("MissileHit(Clone)").transform.position, bots[0].transform.position) < 4f);
+		}
+	}
+
+	[Fact]
+	public void TheShieldTurboAndX2WorkOnTheCarAndTheOilSprayerFreezesTheAimedBotEachForItsTime()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me;
+			Rigidbody body = me.GetComponent<Rigidbody>();
+			CarShooting gun = me.GetComponent<CarShooting>();
+			float damage = gun.damage;
+			s.Pick(TypeSpecWeapon.supershield);
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+			Assert.True(me.GetComponent<CarVisuals>().OnShield && me.Active("Effects/Shield"));
+			float health = me.Health;
+			me.DealDamage(100f, Elements.Fire, Battle.Bots[0], ClassWeapons.Firearms);
+			Assert.Equal(health, me.Health);
+			body.velocity = Vector3.zero;
+			s.Run("axis Vertical 1", "wait 1", "axis Vertical 0");
+			float normal = body.velocity.magnitude;
+			s.Pick(TypeSpecWeapon.Turbo);
+			body.velocity = Vector3.zero;
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire, "axis Vertical 1", "wait 1", "axis Vertical 0");
+			Assert.True(me.onTurbo && body.velocity.magnitude > normal * 1.5f);
+			s.Pick(TypeSpecWeapon.X2);
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+			Assert.Equal(damage * 2f, gun.damage);
+			s.Run("wait 5");
+			Assert.False(me.GetComponent<CarVisuals>().OnShield || me.Active("Effects/Shield") || me.onTurbo || me.onX2);
+			Assert.Equal(damage, gun.damage);
+
+			s.Pick(TypeSpecWeapon.oilSprayer);
+			RCCCarControllerV2 bot = s.Ahead(10f, 0f)[0].GetComponent<RCCCarControllerV2>();
+			float speed = bot.maxspeed;
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+			Assert.Equal(20f, bot.maxspeed);
+			s.Run("wait 2.6");
+			Assert.Equal(speed, bot.maxspeed);
+		}
+	}
+
+	/// <summary>What each ult projectile leaves on the bot it hits, for the car's time of effect.</summary>
+	static readonly Dictionary<string, Func<Car, bool>> ultEffects = new Dictionary<string, Func<Car, bool>>
+	{
+		{ "Snake", c => c.GetComponent<RCCCarControllerV2>().maxspeed == 20f },
+		{ "Claw", c => c.onBable && c.Active("Effects/WaterShieldMobile") && c.Active("Effects/RocketJump/Jets") },
+		{ "Spider", c => !c.GetComponent<CarShooting>().enabled && !c.GetComponent<CarShootingSpecWeapon>().enabled },
+	};
+
+	[Theory]
+	[InlineData("Snake")]
+	[InlineData("Claw")]
+	[InlineData("Spider")]
+	public void TheChargedUltimateFliesToTheAimedBotHitsItAndItsEffectWearsOff(string car)
+	{
+		using (Session s = Arms.Enter(car))
+		{
+			Car me = Battle.Me, bot = s.Ahead(20f, 0f)[0];
+			Transform ult = me.transform.Find("Effects/UltEffect");
+			s.Run("click " + Arms.Ult, "frames 1");
+			Assert.Null(ult.parent);
+			Assert.False(Host.Find(Arms.Ult).GetComponent<UIButton>().isEnabled);
+			Assert.True(Host.Find(Arms.Ult + "/Timer").activeSelf);
+			float health = s.Flight(ult, bot)[0];
+			Assert.True(health - bot.Health > 50f);
+			s.Run("wait 1");
+			Assert.True(ultEffects[car](bot));
+			s.Run("wait " + (CsGlobals.carList.Find(c => c.name == car).timeDoT - 1f));
+			Assert.False(ultEffects[car](bot));
+		}
+	}
+
+	[Fact]
+	public void BuffalosUltimateBlowsItUpWithTheBotsInRangeAfterFiveSeconds()
+	{
+		using (Session s = Arms.Enter("Buffalo"))
+		{
+			Car me = Battle.Me;
+			Car[] bots = s.Ahead(8f, 0f, 40f, 0f);
+			s.Run("click " + Arms.Ult);
+			Assert.True(me.Active("Effects/ExplosionRadius"));
+			s.Run("wait 4.8");
+			Assert.False(me.isDead || bots[0].isDead);
+			s.Run("wait 0.3");
+			Assert.True(me.isDead && bots[0].isDead);
+			Assert.False(bots[1].isDead);
+		}
+	}
+
+	[Fact]
+	public void BigTricesUltimateShieldsAndHealsItStillAndHurtsTheBotItTouches()
+	{
+		using (Session s = Arms.Enter("BigTrice"))
+		{
+			Car me = Battle.Me, bot = s.Ahead(7f, 0f)[0];
+			float health = bot.Health, mine = me.Health;
+			s.Run("click " + Arms.Ult, "frames 1");
+			Assert.True(health - bot.Health > 40f);
+			Assert.True(me.GetComponent<CarVisuals>().OnShield);
+			Assert.False(Host.Find(Arms.Fire).GetComponent<CarSpecShootingButton>().enabled);
+			s.Run("axis Vertical 1", "wait 2", "axis Vertical 0");
+			Assert.True(me.Health > mine);
+			Assert.True(me.GetComponent<Rigidbody>().velocity.magnitude < 1f);
+			s.Run("wait 3.5");
+			Assert.False(me.GetComponent<CarVisuals>().OnShield);
+			Assert.True(Host.Find(Arms.Fire).GetComponent<CarSpecShootingButton>().enabled);
+		}
+	}
+
+	[Fact]
+	public void BarakudasUltimateFiresItsGunsFasterForFiveSeconds()
+	{
+		using (Session s = Arms.Enter("Barakuda"))
+		{
+			Car me = Battle.Me;
+			s.Pick(TypeSpecWeapon.Flamethrower);
+			CarShooting gun = me.GetComponent<CarShooting>();
+			WeaponSetup spec = me.objSpecWeapon.GetComponent<WeaponSetup>();
+			float delay = gun.ShootDelay, specDelay = spec.shootDelay;
+			s.Run("click " + Arms.Ult);
+			Assert.Equal(delay * 0.8f, gun.ShootDelay, 4);
+			Assert.Equal(specDelay * 0.8f, spec.shootDelay, 4);
+			s.Run("wait 5.1");
+			Assert.Equal(delay, gun.ShootDelay);
+			Assert.Equal(specDelay, spec.shootDelay);
+		}
+	}
+
+	[Fact]
+	public void DrakosUltimateSetsTheBotAheadBurningUntilItsTime()
+	{
+		using (Session s = Arms.Enter("Drako"))
+		{
+			Car me = Battle.Me, bot = s.Ahead(8f, 0f)[0];
+			float health = bot.Health;
+			s.Run("click " + Arms.Ult, "frames 1");
+			Assert.True(bot.onDrakoUlt && bot.Active("Effects/BigBang/BurningCar"));
+			s.Run("wait 2");
+			Assert.True(bot.Health < health);
+			s.Run("wait 2.1");
+			Assert.False(bot.onDrakoUlt || bot.Active("Effects/BigBang/BurningCar"));
+		}
+	}
+}
