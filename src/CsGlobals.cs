@@ -250,40 +250,21 @@ public static class CsGlobals
 			get { return carList.Find(x => x.name == m_current); }
 		}
 
-		public string MountedWeaponName
-		{
-			get
-			{
-				MyCar myCar = FindMyCar(m_current);
-				return myCar != null ? myCar.mountedWeaponName : string.Empty;
-			}
-		}
+		public string MountedWeaponName { get { return Mounted(c => c.mountedWeaponName); } }
 
-		public string MountedRamName
-		{
-			get
-			{
-				MyCar myCar = FindMyCar(m_current);
-				return myCar != null ? myCar.mountedRamName : string.Empty;
-			}
-		}
+		public string MountedRamName { get { return Mounted(c => c.mountedRamName); } }
 
-		public string MountedConsumableName
-		{
-			get
-			{
-				MyCar myCar = FindMyCar(m_current);
-				return myCar != null ? myCar.mountedConsumableName : string.Empty;
-			}
-		}
+		public string MountedConsumableName { get { return Mounted(c => c.mountedConsumableName); } }
 
-		public string MountedUltUpName
+		public string MountedUltUpName { get { return Mounted(c => c.mountedUltUpName); } }
+
+		/// <summary>
+		/// A slot of this car's entry in myCarList, or empty when the car is not there.
+		/// </summary>
+		private string Mounted(Func<MyCar, string> slot)
 		{
-			get
-			{
-				MyCar myCar = FindMyCar(m_current);
-				return myCar != null ? myCar.mountedUltUpName : string.Empty;
-			}
+			MyCar myCar = FindMyCar(m_current);
+			return myCar != null ? slot(myCar) : string.Empty;
 		}
 	}
 

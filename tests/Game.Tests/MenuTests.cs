@@ -4,20 +4,12 @@ using Xunit;
 /// <summary>A started game in the Menu with the player's data loaded, and what the screen shows.</summary>
 public static class Menu
 {
-	/// <summary>As a fresh install: no cars kept in memory from an earlier session of this process.</summary>
+	/// <summary>A fresh start, in the Menu once the server's answers are in.</summary>
 	public static Session Start()
 	{
-		Forget();
 		var s = new Session();
 		s.Run("frames 40");
 		return s;
-	}
-
-	public static void Forget()
-	{
-		CsGlobals.myCarList.Clear();
-		CsGlobals.myCurrentCar = null;
-		CsGlobals.mySelectedCar = null;
 	}
 
 	public static string Text(this Session s, string path) { return (string)s.Get(path, "UILabel", "text"); }
@@ -27,10 +19,8 @@ public static class Menu
 	public static int Count(string item) { return SocialManager.Instance.SocialData[SocialManager.Instance.UserId].Items[item]; }
 }
 
-public class MenuTests : System.IDisposable
+public class MenuTests
 {
-	public void Dispose() { Menu.Forget(); }
-
 	const string Garage = "UIRoot/MainWnd/", Old = Garage + "CarsParam/", New = Garage + "ParamsPanel/", User = "UIRoot/HeaderPanel/Header/USER/USER/";
 
 	[Fact]
@@ -155,7 +145,6 @@ public class MenuTests : System.IDisposable
 	[Fact]
 	public void InDevModeTheSheetButtonReloadsTheTables()
 	{
-		Menu.Forget();
 		using (var s = new Session(dev: true))
 		{
 			s.Run("frames 40");

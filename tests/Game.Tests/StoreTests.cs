@@ -1,9 +1,7 @@
 using Xunit;
 
-public class StoreTests : System.IDisposable
+public class StoreTests
 {
-	public void Dispose() { Menu.Forget(); }
-
 	const string Store = "UIRoot/Store/", Grids = Store + "ScrollView/", Shop = "UIRoot/StoreWnd/", ShopGrids = Shop + "ModulesContainer/ScrollView/";
 	const string OpenStore = "click UIRoot/MainWnd/Equipment/Slot2/Sprite/StoreBtn";
 
