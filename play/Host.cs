@@ -14,7 +14,6 @@ public class Host : IDisposable
 	GameServer.Server server;
 	public string ServerUrl { get; private set; }
 	public static Host Current { get; private set; }
-	public readonly List<string> Log = new List<string>();
 	/// <summary>The game's developer build (CsGlobals.isDevMode), --dev at the start.</summary>
 	public bool DevMode;
 	/// <summary>The first scene, "MainMenu" unless --scene names another (as the editor plays any scene).</summary>
@@ -36,7 +35,7 @@ public class Host : IDisposable
 			server.Start();
 			ServerUrl = server.Url;
 		}
-		Engine.Log = (type, text) => { Log.Add(text); output.WriteLine(text); };
+		Engine.Log = (type, text) => output.WriteLine(text);
 		Engine.Reset();
 		PhotonNetwork.ResetServer();
 		PlayerPrefs.DeleteAll();

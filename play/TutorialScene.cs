@@ -23,16 +23,7 @@ public static class TutorialScene
 		control.weaponsPickups = new GameObject[weapons.Length];
 		for (int i = 0; i < weapons.Length; i++)
 		{
-			GameObject pickup = control.weaponsPickups[i] = WeaponPrefabs.Trigger(Prefabs.Node(((Elements)i).ToString(), pickups, typeof(PhotonView), typeof(SphereCollider), typeof(PickupWeapon)), 3f);
-			pickup.tag = "PickUp";
-			pickup.GetComponent<PhotonView>().viewID = i + 1;
-			pickup.GetComponent<PickupWeapon>().freezeArray = true;
-			TypeSpecWeapon type = weapons[i];
-			WeaponPickupController model = Engine.BuildAsset(() => Prefabs.Node(type.ToString(), null, typeof(MeshRenderer), typeof(WeaponPickupController))).GetComponent<WeaponPickupController>();
-			model.typeSpecWeapon = type;
-			model.numberCharges = 10;
-			model.RespawnTime = 5f;
-			pickup.GetComponent<PickupWeapon>().weaponList = new[] { model.gameObject };
+			GameObject pickup = control.weaponsPickups[i] = WeaponPrefabs.Pickup(((Elements)i).ToString(), pickups, 3f, i + 1, weapons[i], 10, 5f);
 			pickup.SetActive(false);
 		}
 		// A second UIRootArea root: the scripts' path lookups search every object of that name.

@@ -127,17 +127,24 @@ public static class WeaponPrefabs
 		for (int i = 0; i < pickups.Length; i++)
 		{
 			object[] row = pickups[i];
-			GameObject pickup = Trigger(Prefabs.Node(row[0].ToString(), parent, typeof(PhotonView), typeof(SphereCollider), typeof(PickupWeapon)), 1.5f);
-			pickup.tag = "PickUp";
+			GameObject pickup = Pickup(row[0].ToString(), parent, 1.5f, 900 + i, (TypeSpecWeapon)row[0], (int)row[1], (float)row[2]);
 			pickup.transform.position = Quaternion.Euler(0f, 45f * i + 22.5f, 0f) * Vector3.forward * 20f + new Vector3(0f, 0.5f, 0f);
-			pickup.GetComponent<PhotonView>().viewID = 900 + i;
-			PickupWeapon weapon = pickup.GetComponent<PickupWeapon>();
-			weapon.freezeArray = true;
-			weapon.weaponList = new[] { Engine.BuildAsset(() => Prefabs.Node("Weapon", null, typeof(MeshRenderer), typeof(WeaponPickupController))) };
-			WeaponPickupController setup = weapon.weaponList[0].GetComponent<WeaponPickupController>();
-			setup.typeSpecWeapon = (TypeSpecWeapon)row[0];
-			setup.numberCharges = (int)row[1];
-			setup.RespawnTime = (float)row[2];
 		}
+	}
+
+	/// <summary>A weapon pickup (a PickUp-tagged trigger with its PhotonView) giving one spec weapon with its charges and respawn time.</summary>
+	public static GameObject Pickup(string name, Transform parent, float size, int viewId, TypeSpecWeapon type, int charges, float respawn)
+	{
+		GameObject pickup = Trigger(Prefabs.Node(name, parent, typeof(PhotonView), typeof(SphereCollider), typeof(PickupWeapon)), size);
+		pickup.tag = "PickUp";
+		pickup.GetComponent<PhotonView>().viewID = viewId;
+		PickupWeapon weapon = pickup.GetComponent<PickupWeapon>();
+		weapon.freezeArray = true;
+		weapon.weaponList = new[] { Engine.BuildAsset(() => Prefabs.Node(type.ToString(), null, typeof(MeshRenderer), typeof(WeaponPickupController))) };
+		WeaponPickupController setup = weapon.weaponList[0].GetComponent<WeaponPickupController>();
+		setup.typeSpecWeapon = type;
+		setup.numberCharges = charges;
+		setup.RespawnTime = respawn;
+		return pickup;
 	}
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static Action<LogType, string> Log = (t, s) => Console.WriteLine(s);
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 		internal static string SceneName(int index) { return index >= 0 && index < scenes.Count ? scenes.Keys.ElementAt(index) : index.ToString(); }
 		public static void RegisterPrefab(string path, Func<Object> build) { prefabBuilders[path] = build; prefabs.Remove(path); }
 
