@@ -69,6 +69,8 @@ public static class MapScene
 		Prefabs.Node("Radar", null, typeof(Radar));
 		Transform ui = Prefabs.Node("UIRootArea", null).transform;
 		foreach (object[] row in hud) Prefabs.Node((string)row[0], ui, Prefabs.Types(row, 1));
+		// The training ground's aim takes any car: its targets and bot are Blue, the player in no team.
+		ui.Find("AutocannonAIM").GetComponent<CarAim>().friendlyFire = ui.Find("ForwardTarget").GetComponent<CarForwardTarget>().friendlyFire = Application.loadedLevelName == "Tutorial";
 		Transform panel = ui.Find("Settings");
 		foreach (object[] row in sliders)
 		{

@@ -5,8 +5,8 @@ public static class TutorialScene
 {
 	/// <summary>TargetSpawner's points, a square around the middle.</summary>
 	static readonly Vector3[] points = { new Vector3(-12f, 0.5f, 12f), new Vector3(12f, 0.5f, 12f), new Vector3(12f, 0.5f, -12f), new Vector3(-12f, 0.5f, -12f) };
-	/// <summary>The spec weapon of each element's pickup, by element (0 None, for the bot, ... 6 Ether): the data file's Fire weapon, else the homing missile.</summary>
-	static readonly TypeSpecWeapon[] weapons = { TypeSpecWeapon.HomingMissile, TypeSpecWeapon.HomingMissile, TypeSpecWeapon.Flamethrower, TypeSpecWeapon.HomingMissile, TypeSpecWeapon.HomingMissile, TypeSpecWeapon.HomingMissile, TypeSpecWeapon.HomingMissile };
+	/// <summary>The spec weapon of each element's pickup, by element (0 None, for the bot, ... 6 Ether): the data file's weapon of that element, else (any element takes Water down; Air is skipped) the homing missile.</summary>
+	static readonly TypeSpecWeapon[] weapons = { TypeSpecWeapon.HomingMissile, TypeSpecWeapon.HomingMissile, TypeSpecWeapon.Flamethrower, TypeSpecWeapon.cannon, TypeSpecWeapon.plasmaGun, TypeSpecWeapon.HomingMissile, TypeSpecWeapon.laser };
 
 	public static void Build()
 	{

@@ -5,7 +5,7 @@ using UnityEngine;
 public static class WeaponPrefabs
 {
 	/// <summary>Spec weapons that Car mounts as SpecWeapons/&lt;type&gt;, a WeaponSetup reading the data file, and those it launches: a projectile SpecWeapons/&lt;type&gt; and its &lt;type&gt;Launcher.</summary>
-	static readonly TypeSpecWeapon[] mounted = { TypeSpecWeapon.Flamethrower, TypeSpecWeapon.oilSprayer, TypeSpecWeapon.supershield, TypeSpecWeapon.Turbo, TypeSpecWeapon.X2 };
+	static readonly TypeSpecWeapon[] mounted = { TypeSpecWeapon.Flamethrower, TypeSpecWeapon.oilSprayer, TypeSpecWeapon.laser, TypeSpecWeapon.plasmaGun, TypeSpecWeapon.cannon, TypeSpecWeapon.supershield, TypeSpecWeapon.Turbo, TypeSpecWeapon.X2 };
 	static readonly TypeSpecWeapon[] launched = { TypeSpecWeapon.HomingMissile };
 	/// <summary>The map's weapon pickups, 20 m from the middle between the spawn points' lines: the spec weapon each gives, its charges and respawn time.</summary>
 	static readonly object[][] pickups =

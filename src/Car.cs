@@ -1563,6 +1563,9 @@ public class Car : CarBase
 				case TypeSpecWeapon.Storm:
 				case TypeSpecWeapon.SpiderMine:
 				case TypeSpecWeapon.oilSprayer:
+				case TypeSpecWeapon.laser:
+				case TypeSpecWeapon.plasmaGun:
+				case TypeSpecWeapon.cannon:
 				case TypeSpecWeapon.supershield:
 				case TypeSpecWeapon.Turbo:
 				case TypeSpecWeapon.X2:

@@ -238,6 +238,8 @@ public class CarShootingSpecWeapon : CarBase
 		}
 		
 		m_LastProjectileId += 1;
+		if(!PhotonNetwork.offlineMode)
+			car.NumberChargesSpecWeapon--;
 		if(!GetComponent<Car>().isBot){
 			LocalPlayerShooting(_typeSpecWeapon);
 		}else{

@@ -25,17 +25,31 @@ public class TrainingTests
 		car.PhotonView.RPC("OnGunHit2", PhotonTargets.All, damage, (int)element, Car.LocalPlayer.PhotonView.viewID, (int)ClassWeapons.SpecWeapon, string.Empty);
 	}
 
-	/// <summary>Takes each target down as it comes, with a hit of its element and one more, until the bot comes.</summary>
+	/// <summary>Takes the target down as the player does: over the pickup that is shown (set down ahead), then, with the target held still ahead, the fire button until it falls.</summary>
+	static void ShootDown(Session s, CarTraining target)
+	{
+		Car me = Car.LocalPlayer;
+		PickupWeapon pickup = Host.Find("TrainingPickups").GetComponentInChildren<PickupWeapon>();
+		Vector3 at = pickup.transform.position;
+		pickup.transform.position = me.transform.position + me.transform.forward * 6f;
+		s.Run("axis Vertical 1");
+		s.Until(() => me.SpecWeapon == pickup.typeSpecWeapon, "frames 2");
+		s.Run("axis Vertical 0", "wait 1");
+		pickup.transform.position = at;
+		target.GetComponent<TargetMover>().needMove = false;
+		target.transform.position = me.transform.position + me.transform.forward * 15f;
+		s.Run("wait 0.6", "press " + Arms.Fire);
+		s.Until(() => !target.GetComponent<Collider>().enabled);
+		s.Run("release " + Arms.Fire);
+	}
+
+	/// <summary>Takes each target down as it comes, until the bot comes.</summary>
 	static Car ToTheBot(Session s)
 	{
 		s.Until(() =>
 		{
 			CarTraining target = Target;
-			if (target != null && target.countHit == 0 && target.GetComponent<Collider>().enabled)
-			{
-				Hit(target, (Elements)target.elementTarget);
-				Hit(target, Elements.Physical);
-			}
+			if (target != null && target.GetComponent<Collider>().enabled) ShootDown(s, target);
 			return Bot != null;
 		});
 		return Bot;
@@ -53,7 +67,7 @@ public class TrainingTests
 			Assert.Equal((int)Elements.Ether, Target.elementTarget);
 			Assert.Equal("Hit the target with an Ether weapon", Message);
 			Assert.Equal(new[] { "Ether" }, Host.Find("TrainingPickups").GetComponentsInChildren<PickupWeapon>().Select(p => p.name));
-			Assert.Equal(TypeSpecWeapon.HomingMissile, Host.Find("TrainingPickups/Ether").GetComponent<PickupWeapon>().typeSpecWeapon);
+			Assert.Equal(TypeSpecWeapon.laser, Host.Find("TrainingPickups/Ether").GetComponent<PickupWeapon>().typeSpecWeapon);
 			Vector3 at = Target.transform.position;
 			s.Run("wait 0.5");
 			Assert.Equal(2.5f, Vector3.Distance(at, Target.transform.position), 1);
@@ -61,7 +75,7 @@ public class TrainingTests
 	}
 
 	[Fact]
-	public void AHitOfTheTargetsElementCountsTheNextTakesItDownAndTheNextElementsTargetFollows()
+	public void OnlyAHitOfTheTargetsElementCountsItsPickupsWeaponTakesItDownAndTheNextElementsTargetFollows()
 	{
 		using (Session s = Start())
 		{
@@ -69,11 +83,8 @@ public class TrainingTests
 			CarTraining target = Target;
 			Hit(target, Elements.Physical);
 			Assert.Equal(0, target.countHit);
-			Hit(target, Elements.Ether);
-			Assert.Equal(1, target.countHit);
-			Assert.Contains("Target hit", Battle.Feed);
-			Hit(target, Elements.Physical);
-			Assert.Contains("The target was destroyed", Battle.Feed);
+			ShootDown(s, target);
+			Assert.Equal(new[] { "Target hit", "The target was destroyed" }, Battle.Feed.Where(t => t.Contains("arget")));
 			Assert.Equal(1, Car.LocalPlayer.KillCount);
 			Assert.True(target.GetComponentInChildren<Animator>().GetBool("bDownTarget"));
 			Assert.False(target.GetComponent<Collider>().enabled);

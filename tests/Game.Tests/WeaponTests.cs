@@ -129,6 +129,25 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void EachMissileSpendsAChargeAndAfterTheLastTheIconGoesAndNoneIsFired()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me;
+			s.Pick(TypeSpecWeapon.HomingMissile);
+			for (int left = 4; left >= 0; left--)
+			{
+				s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+				Assert.Equal(left, me.NumberChargesSpecWeapon);
+				s.Run("wait 3.5");
+			}
+			Assert.False((bool)s.Get(Battle.Hud + "SpecWeaponIcon", "UISprite", "enabled"));
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+			Assert.NotNull(me.transform.Find("Chassis/SpecWeapons/HomingMissile(Clone)"));
+		}
+	}
+
+	[Fact]
 	public void TheShieldTurboAndX2WorkOnTheCarAndTheOilSprayerFreezesTheAimedBotEachForItsTime()
 	{
 		using (Session s = Arms.Enter())
