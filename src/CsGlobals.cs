@@ -340,21 +340,21 @@ public static class CsGlobals
 
 		public WeaponStatus getWeaponStatus(string weaponName)
 		{
-			if (!isBoughtWeapon(weaponName))
-			{
-				return WeaponStatus.NotPurchased;
-			}
-			MyCar myCar = FindMyCar(m_selected);
-			if (myCar == null || !isBoughtCar())
-			{
-				return WeaponStatus.Purchased;
-			}
-			return myCar.mountedWeaponName == weaponName ? WeaponStatus.Mounted : WeaponStatus.Mount;
+			return getSlotStatus(weaponName, c => c.mountedWeaponName);
 		}
 
 		public WeaponStatus getRamStatus(string ramName)
 		{
-			if (GetItemCount(ramName) <= 0)
+			return getSlotStatus(ramName, c => c.mountedRamName);
+		}
+
+		/// <summary>
+		/// An item's status against one slot of the selected car: not owned, owned (the car is not
+		/// the player's), mounted in that slot, or ready to mount.
+		/// </summary>
+		private WeaponStatus getSlotStatus(string itemName, Func<MyCar, string> slot)
+		{
+			if (!isBoughtWeapon(itemName))
 			{
 				return WeaponStatus.NotPurchased;
 			}
@@ -363,7 +363,7 @@ public static class CsGlobals
 			{
 				return WeaponStatus.Purchased;
 			}
-			return myCar.mountedRamName == ramName ? WeaponStatus.Mounted : WeaponStatus.Mount;
+			return slot(myCar) == itemName ? WeaponStatus.Mounted : WeaponStatus.Mount;
 		}
 
 		public WeaponStatus getConsumableStatus(string consumableName)
