@@ -29,13 +29,8 @@ public class TrainingTests
 	static void ShootDown(Session s, CarTraining target)
 	{
 		Car me = Car.LocalPlayer;
-		PickupWeapon pickup = Host.Find("TrainingPickups").GetComponentInChildren<PickupWeapon>();
-		Vector3 at = pickup.transform.position;
-		pickup.transform.position = me.transform.position + me.transform.forward * 6f;
-		s.Run("axis Vertical 1");
-		s.Until(() => me.SpecWeapon == pickup.typeSpecWeapon, "frames 2");
-		s.Run("axis Vertical 0", "wait 1");
-		pickup.transform.position = at;
+		s.Pick(Host.Find("TrainingPickups").GetComponentInChildren<PickupWeapon>());
+		s.Run("wait 1");
 		target.GetComponent<TargetMover>().needMove = false;
 		target.transform.position = me.transform.position + me.transform.forward * 15f;
 		s.Run("wait 0.6", "press " + Arms.Fire);

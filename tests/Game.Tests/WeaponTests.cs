@@ -27,16 +27,18 @@ public static class Arms
 
 	public static PickupWeapon Pickup(TypeSpecWeapon type) { return Host.Find("WeaponPickups/" + type).GetComponent<PickupWeapon>(); }
 
-	/// <summary>Drives the player's car over the map's pickup of this weapon, set down a few metres ahead of it (and put back after).</summary>
-	public static void Pick(this Session s, TypeSpecWeapon type)
+	/// <summary>Drives the player's car over the map's pickup of this weapon.</summary>
+	public static void Pick(this Session s, TypeSpecWeapon type) { s.Pick(Pickup(type)); }
+
+	/// <summary>Drives the player's car over the pickup, set down a few metres ahead of it (and put back after).</summary>
+	public static void Pick(this Session s, PickupWeapon pickup)
 	{
 		Car me = Battle.Me;
-		PickupWeapon pickup = Pickup(type);
 		s.Until(() => pickup.CanBePickedUpBy(me));
 		Vector3 at = pickup.transform.position;
 		pickup.transform.position = me.transform.position + me.transform.forward * 6f;
 		s.Run("axis Vertical 1");
-		s.Until(() => me.SpecWeapon == type, "frames 2");
+		s.Until(() => me.SpecWeapon == pickup.typeSpecWeapon, "frames 2");
 		s.Run("axis Vertical 0");
 		pickup.transform.position = at;
 	}
