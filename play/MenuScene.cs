@@ -95,6 +95,7 @@ public static class MenuScene
 		Label(wp, "Params/Damage/Value"); Label(wp, "Params/Speed/Value"); Sprite(wp, "ElementIcon"); Go(wp, "Image").AddComponent<UITexture>();
 		sw.weaponWiki = wp.AddComponent<StoreWeaponWiki>();
 		sw.weaponWiki.Store = sw; sw.weaponWiki.WeaponGrid = sw.WeaponsGrid;
+		wp.transform.Find("MountButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(() => CsGlobals.mySelectedCar.MountWeapon(sw.prevWeaponName)));
 		GameObject cwp = sw.ConsumableWikiPanel = StorePanel(sw, "ConsumableWikiPanel", "ConsumableName");
 		sw.consumableWiki = cwp.AddComponent<StoreConsumableWiki>();
 		sw.consumableWiki.Store = sw; sw.consumableWiki.ConsumableGrid = sw.ConsumableGrid;
@@ -216,12 +217,18 @@ public static class MenuScene
 		Button(options, "DevPanel/ImportSheets").AddComponent<ImportGoogleSheetsClick>();
 		Go(options, "DevPanel").AddComponent<VisInDevMode>();
 
-		// Messages: info, no money, new level
-		GameObject infoWnd = Window(root, "InfoWnd");
+		// Messages: info (a prefab: the Info button shows a fresh copy each time, as OK destroys it), no money, new level
+		GameObject infoWnd = Engine.BuildAsset(() => new GameObject("InfoWnd"));
 		InfoWndActivate iw = infoWnd.AddComponent<InfoWndActivate>();
 		iw.InfoWnd = infoWnd; iw.Caption = Loc(infoWnd, "Caption", "Info_Caption").gameObject; iw.Text = Loc(infoWnd, "Text", "Info_Text").gameObject;
 		iw.OkButton = Button(infoWnd, "OkButton");
 		iw.OkButton.AddComponent<InfoWndOkClick>().Wnd = infoWnd;
+		Button(main, "InfoWndButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(() =>
+		{
+			Transform kept = root.transform.Find(infoWnd.name); // hidden by Escape; OK destroys it
+			if (kept) kept.gameObject.SetActive(true);
+			else UnityEngine.Object.Instantiate(infoWnd, root.transform).name = infoWnd.name;
+		}));
 		GameObject noMoney = Window(root, "NoMoneyWnd");
 		NoMoneyWndActivate nm = noMoney.AddComponent<NoMoneyWndActivate>();
 		nm.Text = Loc(noMoney, "Text", "No_Money").gameObject; nm.AddFundsBtn = Button(noMoney, "AddFundsBtn"); nm.OkBtn = Button(noMoney, "OkBtn");
@@ -240,10 +247,10 @@ public static class MenuScene
 		// The garage's buttons to the other windows
 		for (int i = 1; i <= 3; i++) Opens(Button(main, "Equipment/Slot" + i + "/Sprite/StoreBtn"), store, main);
 		Opens(garage.WikiButton, wiki, main);
-		foreach (GameObject w in new[] { shop, locWnd, modeWnd, options, infoWnd })
+		foreach (GameObject w in new[] { shop, locWnd, modeWnd, options })
 		{
 			Opens(Button(main, w.name + "Button"), w, w == shop ? main : null);
-			if (w != shop && w != infoWnd) Opens(Button(w, "Close"), null, w);
+			if (w != shop) Opens(Button(w, "Close"), null, w);
 		}
 
 		// Outside the UI root: camera, sound, table reload, the battle HUD parts options and the first-start screen use

@@ -16,6 +16,7 @@ public class BattleQueue : MonoBehaviour
 		MultiplayerConnector.Instance.enterBattleQueue();
 		// The server's room for this battle's results; ChoiceOfLoaction hands its id to the map.
 		SocialManager.Instance.RoomData("create");
+		StopAllCoroutines(); // a wait from an earlier, left queue
 		StartCoroutine(Wait());
 	}
 

@@ -43,8 +43,9 @@ public class BattleTests
 	{
 		// Two of each, as joining the room uses one up.
 		const string Consumable = "click " + Store + "ConsumableWikiPanel/", UltUp = "click " + Store + "UltUpWikiPanel/";
-		using (Session s = Battle.Enter("click UIRoot/MainWnd/Equipment/Slot2/Sprite/StoreBtn", "frames 2",
-			"click " + Store + "Tabs/Consumable", "click " + Store + "ScrollView/ConsumableGrid/DeadeyeStd",
+		using (Session s = Battle.Enter("send SocialManager/TestApi GoldData", "click UIRoot/MainWnd/Equipment/Slot2/Sprite/StoreBtn", "frames 2",
+			"click " + Store + "Tabs/Weapons", "click " + Store + "ScrollView/WeaponsGrid/GunMK2", "click " + Store + "WeaponWikiPanel/BUYButton",
+			"frames 2", "click " + Store + "WeaponWikiPanel/MountButton", "click " + Store + "Tabs/Consumable", "click " + Store + "ScrollView/ConsumableGrid/DeadeyeStd",
 			Consumable + "BUYButton", "frames 2", Consumable + "BUYButton", "frames 2", Consumable + "MountButton",
 			"click " + Store + "Tabs/UltUp", UltUp + "BUYButton", "frames 2", UltUp + "BUYButton", "frames 2", UltUp + "MountButton",
 			"click UIRoot/HeaderPanel/Header/Back"))
@@ -52,7 +53,7 @@ public class BattleTests
 			Car me = Battle.Me;
 			Assert.Equal("Desert", Application.loadedLevelName);
 			Assert.True(Battle.AtASpawnPoint(me));
-			Assert.Equal(BaseWeapons.GunMK1, me.BaseWeapons);
+			Assert.Equal(BaseWeapons.GunMK2, me.BaseWeapons);
 			Assert.Equal("DeadeyeStd", me.mountedConsumable.name);
 			Assert.Equal("UltUpStd", me.mountedUltUp.name);
 			Assert.Same(me.transform, Camera.main.GetComponent<RCCCarCamera>().playerCar);

@@ -166,6 +166,8 @@ public class MenuTests
 			Assert.False(Menu.Shown("UIRoot/InfoWnd"));
 			s.Run("click UIRoot/MainWnd/InfoWndButton", "click UIRoot/InfoWnd/OkButton");
 			Assert.Null(Host.Find("UIRoot/InfoWnd"));
+			s.Run("click UIRoot/MainWnd/InfoWndButton");
+			Assert.True(Menu.Shown("UIRoot/InfoWnd/OkButton"));
 		}
 	}
 
@@ -180,6 +182,8 @@ public class MenuTests
 			Assert.Null(PhotonNetwork.room);
 			Assert.Equal("Menu", Application.loadedLevelName);
 			Assert.Equal("Snake", s.Text(Old + "CarName"));
+			s.Run("wait 2", "click UIRoot/BattleButton", "wait 9"); // the first queue's wait must not start this one
+			Assert.Equal("Menu", Application.loadedLevelName);
 		}
 	}
 }
