@@ -41,10 +41,12 @@ public class HeaderInit : MonoBehaviour {
             RefreshGold(SM.gold);
         }
 		gold_sav = SM.gold;
-		if ( statistic_sav==-1 && SM.statistic==0) {
+		// The level comes with the exp answer, which can arrive after the statistics (HeaderActivate
+		// asks for them too), so the refresh stays pending until both are in.
+		if ( statistic_sav==-1 && SM.statistic==0 && SM.getExp==0) {
             RefreshPlayerLevel();
         }
-		statistic_sav = SM.statistic;
+		statistic_sav = SM.getExp==0 ? SM.statistic : -1;
         // The new-level screen waits until getExp is 0, and clearing the flag shows it only once.
         if (SM.newLevelAdd == 1 && SM.getExp == 0)
         {

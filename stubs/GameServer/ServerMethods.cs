@@ -181,7 +181,10 @@ namespace GameServer
 		{
 			Answer a = new Answer();
 			foreach (string name in UserState.ItemNames) {
-				a.Add(name, u.Items[name] + "," + u.ItemLevels[name]);
+				// An item whose unlock level the player hasn't reached answers locked: count -1 and that level.
+				int level;
+				bool locked = itemLevelsNeeded.TryGetValue(name, out level) && u.Level < level;
+				a.Add(name, (locked ? -1 : u.Items[name]) + "," + level);
 			}
 			return a.Add("gold", u.Gold).ToString();
 		}

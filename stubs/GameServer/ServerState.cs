@@ -26,7 +26,6 @@ namespace GameServer
 		public int Gold = 1000;
 		public bool TrainingGoldGiven;
 		public readonly Dictionary<string, int> Items = new Dictionary<string, int>();
-		public readonly Dictionary<string, int> ItemLevels = new Dictionary<string, int>();
 		public DateTime PremiumEnd = DateTime.MinValue;
 		public DateTime HeroicEnd = DateTime.MinValue;
 		public int BoxCount = 1;
@@ -41,7 +40,6 @@ namespace GameServer
 			Uid = uid;
 			foreach (string name in ItemNames) {
 				Items[name] = 0;
-				ItemLevels[name] = 0;
 			}
 			Items["Snake"] = 1;
 			Items["GunMK1"] = 1;

@@ -41,15 +41,25 @@ public class MenuTests
 	[Fact]
 	public void BackFromABattleWithANewLevelTheRewardMessageShows()
 	{
+		const string Panel = "UIRoot/Store/WeaponWikiPanel/";
+		string[] cannonInStore = { "click UIRoot/MainWnd/Equipment/Slot2/Sprite/StoreBtn", "frames 2", "click UIRoot/Store/Tabs/Weapons", "click UIRoot/Store/ScrollView/WeaponsGrid/GunTacticalCannon" };
 		using (Session s = Menu.Start())
 		{
+			s.Run(cannonInStore);
+			Assert.True(Menu.Shown(Panel + "Lock"));
+			Assert.Equal("2", s.Text(Panel + "Lock/LvlLabel"));
 			s.Run("send SocialManager/TestApi RoomData", "send SocialManager/TestApi RoomDataAddUser", "send SocialManager/TestApi RoomDataUsers");
 			Application.LoadLevel("Menu"); // the battle's end returns to the menu
 			s.Run("frames 10");
 			Assert.True(Menu.Shown("UIRoot/NewLevel"));
 			Assert.Equal("200 PELF", s.Text("UIRoot/NewLevel/GoldCount"));
 			Assert.Equal("2", s.Text("UIRoot/NewLevel/LvlCount"));
+			Assert.Equal("GunTacticalCannon_icon", s.SpriteName("UIRoot/NewLevel/WeaponImage"));
 			Assert.Equal("  1 200 PELF", s.Text(User + "Pelfs"));
+			s.Run("click UIRoot/NewLevel/OkBtn");
+			s.Run(cannonInStore);
+			Assert.False(Menu.Shown(Panel + "Lock"));
+			Assert.True(Menu.Shown(Panel + "BUYButton"));
 		}
 	}
 

@@ -170,6 +170,7 @@ public class ModeTests
 			Assert.Equal(1, Stats.WeaponsKills[gun]);
 			// No car has more kills than the player's one.
 			Assert.Equal(1, Stats.Wins);
+			Assert.Equal(Stats.PlayerLevel.ToString("00"), s.Text("UIRoot/HeaderPanel/Header/USER/USER/UserLevel"));
 		}
 	}
 }
