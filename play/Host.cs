@@ -126,6 +126,7 @@ public class Host : IDisposable
 					Need(w[1]).SendMessage(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null, SendMessageOptions.RequireReceiver);
 					Frames(1);
 					break;
+				case "set": Set(Need(w[1]), string.Join(" ", w.Skip(2))); Frames(1); break;
 				case "get": Print(w[1] + " " + w[2] + "." + w[3] + " = " + Format(Get(w[1], w[2], w[3]))); break;
 				default: Print("unknown command: " + w[0]); break;
 			}
@@ -138,6 +139,15 @@ public class Host : IDisposable
 	}
 
 	void Print(string text) { output.WriteLine(text); }
+
+	/// <summary>What a user's drag, typing or pick does: the widget's new value, which runs its onChange.</summary>
+	static void Set(GameObject g, string value)
+	{
+		if (g.GetComponent<UISlider>() != null) g.GetComponent<UISlider>().value = float.Parse(value, CultureInfo.InvariantCulture);
+		else if (g.GetComponent<UIInput>() != null) g.GetComponent<UIInput>().value = value;
+		else if (g.GetComponent<UIPopupList>() != null) g.GetComponent<UIPopupList>().value = value;
+		else throw new ArgumentException(g.name + " has no slider, input or popup list");
+	}
 
 	GameObject Need(string path)
 	{

@@ -14,7 +14,7 @@ public static class Program
 		using (var host = new Host(server, Console.Out) { DevMode = Array.IndexOf(args, "--dev") >= 0, StartScene = scene })
 		{
 			host.Start();
-			Console.WriteLine("Type commands (frames N, wait S, click PATH, press/release PATH, key/hold/unhold NAME, axis NAME V, touch PHASE X Y, send PATH MESSAGE [ARG], get PATH COMPONENT MEMBER, show [PATH], scene, quit).");
+			Console.WriteLine("Type commands (frames N, wait S, click PATH, press/release PATH, key/hold/unhold NAME, axis NAME V, touch PHASE X Y, send PATH MESSAGE [ARG], set PATH VALUE, get PATH COMPONENT MEMBER, show [PATH], scene, quit).");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 				if (!host.Run(line)) break;

@@ -465,8 +465,8 @@ public class ProjectileMissile:ProjectileBase{
 
 		if (pv.isMine) {
 			// Checks the raycast hit's tag as well as the collision tag. That raycast result can
-			// come from an earlier frame.
-			if (collision.collider.tag == "Car" && hit.collider.tag != "PickUp") {
+			// come from an earlier frame; with no raycast hit yet, no pickup is in the way.
+			if (collision.collider.tag == "Car" && (hit.collider == null || hit.collider.tag != "PickUp")) {
 
                 Car hitCar = collision.collider.gameObject.GetComponent<Car>();
 					Debug.Log("missle2 " + collision.collider.tag + "   " + collision.collider.name);

@@ -131,6 +131,19 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void AMissileThatTouchesACarBeforeItsRayHasFoundAnythingHitsIt()
+	{
+		using (Session s = Arms.Enter())
+		{
+			s.Pick(TypeSpecWeapon.HomingMissile);
+			Car bot = s.Ahead(9f, 3.2f)[0]; // aside: the missile's ray ahead passes it while the missile turns and touches it
+			float health = bot.Health;
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire, "wait 1");
+			Assert.True(health - bot.Health > 150f);
+		}
+	}
+
+	[Fact]
 	public void EachMissileSpendsAChargeAndAfterTheLastTheIconGoesAndNoneIsFired()
 	{
 		using (Session s = Arms.Enter())
