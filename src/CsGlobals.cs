@@ -910,21 +910,13 @@ public static class CsGlobals
 
 	/// <summary>
 	/// Depth-first search below parent for a transform with this name (parent itself is not
-	/// tested). A name with '/' is also tried as a path from parent and from each descendant.
+	/// tested).
 	/// </summary>
 	public static Transform GetTransformChild(Transform parent, string name)
 	{
 		if (parent == null)
 		{
 			return null;
-		}
-		if (name.Contains("/"))
-		{
-			Transform byPath = parent.Find(name);
-			if (byPath != null)
-			{
-				return byPath;
-			}
 		}
 		foreach (Transform child in parent)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Realistic Car Controller's RCCCarControllerV2: drives its Rigidbody from the player's axes (or, with AIController, from gasInput/steerInput/brakeInput), capped at maxspeed.
+// Stand-in for Realistic Car Controller's RCCCarControllerV2: drives its Rigidbody from the player's axes (or, with AIController, from gasInput/steerInput/brakeInput), capped at maxspeed, turning from its speed, wheelbase and steer angle.
 using System;
 using UnityEngine;
 
@@ -42,12 +42,15 @@ public class RCCCarControllerV2 : MonoBehaviour
 		float dt = Time.fixedDeltaTime;
 		Vector3 ahead = transform.forward;
 		float forward = Vector3.Dot(rigid.velocity, ahead) * 3.6f;
-		Vector3 side = (rigid.velocity - ahead * (forward / 3.6f)) * Mathf.Clamp01(1f - 2f * dt);
+		Vector3 side = rigid.velocity - ahead * (forward / 3.6f);
+		side = new Vector3(side.x, 0f, side.z) * Mathf.Clamp01(1f - 2f * dt) + Vector3.up * side.y; // the tyres' grip slows a slide, not a fall
 		if (!AIController && autoReverse) reversing = forward < 1f && brakeInput > 0f;
 		float push = (reversing ? -brakeInput : gasInput - (forward > 0f ? brakeInput : 0f)) - handbrakeInput * Mathf.Sign(forward);
 		if (push == 0f) forward = Mathf.MoveTowards(forward, 0f, speedRate * 0.25f * dt);
 		forward = Mathf.Clamp(forward + push * speedRate * dt, reversing ? -maxspeed * 0.5f : 0f, maxspeed);
-		transform.Rotate(0f, steerInput * steerAngle * Mathf.Clamp(forward / 20f, -1f, 1f) * dt, 0f);
+		// Turns as a car does: yaw rate = speed / wheelbase * tan(wheel angle), the wheels turned at most steerAngle.
+		float wheelbase = FrontLeftWheelCollider != null && RearLeftWheelCollider != null ? Vector3.Distance(FrontLeftWheelCollider.transform.position, RearLeftWheelCollider.transform.position) : 0f;
+		if (wheelbase > 0f) transform.Rotate(0f, forward / 3.6f / wheelbase * Mathf.Tan(Mathf.Clamp(steerInput, -1f, 1f) * steerAngle * Mathf.Deg2Rad) * Mathf.Rad2Deg * dt, 0f);
 		rigid.velocity = transform.forward * (forward / 3.6f) + side;
 		speed = Mathf.Abs(forward);
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics (UnityEngine): colliders with world bounds, raycasts and overlaps on those bounds, Rigidbody velocity steps, trigger and collision messages.
+// Stand-in for Unity's physics (UnityEngine): colliders with world bounds, raycasts and overlaps on those bounds, Rigidbody velocity steps with gravity down to the static ground, trigger and collision messages.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -224,6 +224,7 @@ namespace UnityEngine
 		internal void Step(float dt)
 		{
 			if (isKinematic || sleeping) return;
+			if (useGravity) Fall(dt);
 			RigidbodyConstraints c = constraints;
 			if ((c & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
 			if ((c & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
@@ -236,6 +237,34 @@ namespace UnityEngine
 			if (w.sqrMagnitude > 0f) t.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w) * t.rotation;
 			v *= Mathf.Clamp01(1f - drag * dt);
 			w *= Mathf.Clamp01(1f - angularDrag * dt);
+		}
+
+		/// <summary>Gravity, plain: a body whose lowest point (a wheel reaching down by its suspension) is above the static ground under it speeds down, lands on that ground and rests there.</summary>
+		void Fall(float dt)
+		{
+			float bottom = float.PositiveInfinity, top = float.NegativeInfinity;
+			foreach (Collider c in GetComponentsInChildren<Collider>())
+			{
+				if (!c.enabled || c.isTrigger || c.attachedRigidbody != this) continue;
+				Bounds b = c.bounds;
+				bottom = Math.Min(bottom, b.min.y - (c is WheelCollider wheel ? wheel.suspensionDistance : 0f));
+				top = Math.Max(top, b.max.y);
+			}
+			if (float.IsInfinity(bottom)) return;
+			Vector3 p = transform.position;
+			List<RaycastHit> ground = Physics.Cast(new Vector3(p.x, top, p.z), Vector3.down, 0f, float.PositiveInfinity, Physics.AllLayers, c => !c.isTrigger && c.attachedRigidbody == null);
+			float drop = ground.Count > 0 ? bottom - ground[0].point.y : float.PositiveInfinity;
+			if (drop <= 0f)
+			{
+				if (v.y < 0f) v.y = 0f;
+				return;
+			}
+			v += Physics.gravity * dt;
+			if (v.y * dt < -drop)
+			{
+				transform.position += Vector3.down * drop;
+				v.y = 0f;
+			}
 		}
 	}
 

@@ -45,9 +45,10 @@ public class ModeTests
 			Assert.Contains(bots, b => b.SpecWeapon != TypeSpecWeapon.NONE);
 			// A bot's deadly hit on another: the victim blows up, counts for the killer and drives again from a spawn point.
 			Car killer = bots[0], victim = bots[1];
+			int kills = killer.BotKillCount;
 			victim.DealDamage(victim.Health * 10f, Elements.Prime, killer, ClassWeapons.Firearms, killer.objBaseWeapon.name);
 			Assert.True(victim.isDead);
-			Assert.Equal(1, killer.BotKillCount);
+			Assert.Equal(kills + 1, killer.BotKillCount);
 			Assert.Contains(victim.NickName + " was killed by " + killer.NickName, Battle.Feed);
 			s.Until(() => !victim.isDead, "frames 2");
 			Assert.Equal(victim.MaxHealth, victim.Health);

@@ -113,9 +113,10 @@ public class TrainingTests
 			Assert.Equal("Bot", bot.NickName);
 			Assert.Equal(BaseWeapons.Cal50, bot.BaseWeapons);
 			Assert.Equal(Team.Blue, bot.Team);
-			Vector3 at = bot.transform.position;
+			Vector3 pickups = Host.Find("TrainingPickups").transform.position;
+			s.Until(() => Vector3.Distance(pickups, bot.transform.position) < 5f); // it reaches the pickups it heads for first
+			s.Until(() => Vector3.Distance(me.transform.position, bot.transform.position) < 10f);
 			s.Until(() => me.Health < me.MaxHealth);
-			Assert.True(Vector3.Distance(at, bot.transform.position) > 10f);
 		}
 	}
 

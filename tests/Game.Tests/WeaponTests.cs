@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The battle's spec weapons and ultimates as the player uses them: the map's pickups, the fire and ult buttons; the bots hold back their own ultimates and spec weapons.</summary>
+/// <summary>The battle's spec weapons and ultimates as the player uses them: the map's pickups, the fire and ult buttons; the bots hold back their own ultimates and spec weapons and stand still.</summary>
 public static class Arms
 {
 	public const string Fire = Battle.Hud + "FireButton", Ult = Battle.Hud + "UltraButton", Bar = Battle.Hud + "FireProgressbar";
@@ -21,6 +21,7 @@ public static class Arms
 		{
 			bot.GetComponent<BotShoot>().isUltShoot = false;
 			bot.GetComponent<CarShootingSpecWeapon>().enabled = false;
+			bot.SendStunOn(60f); // nor drive over the pickups or up to the player
 		}
 		return s;
 	}
@@ -229,6 +230,8 @@ public class WeaponTests
 			Assert.True(ultEffects[car](bot));
 			s.Run("wait " + (CsGlobals.carList.Find(c => c.name == car).timeDoT - 1f));
 			Assert.False(ultEffects[car](bot));
+			s.Run("wait 3");
+			Assert.InRange(bot.transform.position.y, 0f, 1f); // back on the ground
 		}
 	}
 
