@@ -221,10 +221,10 @@ namespace UnityEngine
 		public void Sleep() { sleeping = true; v = Vector3.zero; w = Vector3.zero; }
 		public bool IsSleeping() { return sleeping; }
 
-		internal void Step(float dt)
+		internal void Step(float dt, List<Collider> ground)
 		{
 			if (isKinematic || sleeping) return;
-			if (useGravity) Fall(dt);
+			if (useGravity) Fall(dt, ground);
 			RigidbodyConstraints c = constraints;
 			if ((c & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
 			if ((c & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
@@ -240,7 +240,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Gravity, plain: a body whose lowest point (a wheel reaching down by its suspension) is above the static ground under it speeds down, lands on that ground and rests there.</summary>
-		void Fall(float dt)
+		void Fall(float dt, List<Collider> statics)
 		{
 			float bottom = float.PositiveInfinity, top = float.NegativeInfinity;
 			foreach (Collider c in GetComponentsInChildren<Collider>())
@@ -252,7 +252,7 @@ namespace UnityEngine
 			}
 			if (float.IsInfinity(bottom)) return;
 			Vector3 p = transform.position;
-			List<RaycastHit> ground = Physics.Cast(new Vector3(p.x, top, p.z), Vector3.down, 0f, float.PositiveInfinity, Physics.AllLayers, c => !c.isTrigger && c.attachedRigidbody == null);
+			List<RaycastHit> ground = Physics.Cast(new Vector3(p.x, top, p.z), Vector3.down, 0f, float.PositiveInfinity, Physics.AllLayers, null, statics);
 			float drop = ground.Count > 0 ? bottom - ground[0].point.y : float.PositiveInfinity;
 			if (drop <= 0f)
 			{
@@ -404,12 +404,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>Casts a ray (radius 0) or a sphere; hits sorted nearest first. Colliders the cast starts inside are not hit, as in Unity.</summary>
-		internal static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, Func<Collider, bool> filter)
+		internal static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, Func<Collider, bool> filter, List<Collider> among = null)
 		{
 			var hits = new List<RaycastHit>();
 			if (direction.sqrMagnitude < 1e-12f || maxDistance < 0f) return hits;
 			Vector3 d = direction.normalized;
-			foreach (Collider c in Colliders(layerMask))
+			foreach (Collider c in among ?? Colliders(layerMask))
 			{
 				if (filter != null && !filter(c)) continue;
 				float t; Vector3 p, n;
@@ -470,7 +470,9 @@ namespace UnityEngine
 			var colliders = new List<Collider>();
 			var bodies = new List<Rigidbody>();
 			foreach (GameObject r in Engine.roots.ToArray()) Collect(r.tr, AllLayers, colliders, bodies);
-			foreach (Rigidbody rb in bodies) if (!rb.destroyed) rb.Step(dt);
+			// The static ground the bodies fall to, collected once for the step.
+			List<Collider> ground = colliders.FindAll(c => !c.destroyed && !c.isTrigger && c.attachedRigidbody == null);
+			foreach (Rigidbody rb in bodies) if (!rb.destroyed) rb.Step(dt, ground);
 
 			var entries = new List<Entry>();
 			foreach (Collider c in colliders)
