@@ -13,7 +13,6 @@ public static class TutorialScene
 		Engine.RegisterPrefab("Prefabs/Target", Target);
 		foreach (CsGlobals.Car car in CsGlobals.carList)
 			Engine.RegisterPrefab("Prefabs/" + car.name, () => Bot(car.name));
-		Engine.RegisterPrefab("Weapons/Cal50", () => Object.Instantiate(Resources.Load("Weapons/GunMK1")));
 		MapScene.Build();
 		TargetControl control = Prefabs.Node("TargetSpawner", null, typeof(TargetControl)).GetComponent<TargetControl>();
 		for (int i = 0; i < points.Length; i++) Prefabs.Node("Point" + i, control.transform).transform.position = points[i];

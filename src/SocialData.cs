@@ -95,6 +95,7 @@ public class SocialData
         Items.Add("GunOrganic2", 0);
         Items.Add("GunTacticalCannon", 0);
         Items.Add("GunTurbine", 0);
+        Items.Add("Cal50", 0);
 
         ItemLevels.Add("RepairKitStd", 0);
         ItemLevels.Add("RepairKitPrem", 0);
@@ -130,6 +131,7 @@ public class SocialData
         ItemLevels.Add("GunOrganic2", 0);
         ItemLevels.Add("GunTacticalCannon", 0);
         ItemLevels.Add("GunTurbine", 0);
+        ItemLevels.Add("Cal50", 0);
 
         // Int properties already start at zero. The reset that changes anything here is
         // FavoriteWeapon, which would otherwise be null.
@@ -162,6 +164,7 @@ public class SocialData
         WeaponsKills.Add("GunOrganic2", 0);
         WeaponsKills.Add("GunTacticalCannon", 0);
         WeaponsKills.Add("GunTurbine", 0);
+        WeaponsKills.Add("Cal50", 0);
         WeaponsKills.Add("MachineGun", 0);
         WeaponsKills.Add("HeavyMachineGun", 0);
         WeaponsKills.Add("VulcanGun", 0);

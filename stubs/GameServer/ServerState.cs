@@ -11,7 +11,7 @@ namespace GameServer
 			"WeaponUpStd", "WeaponUpPrem", "ArmorUpStd", "ArmorUpPrem", "Flag", "FlagClan", "FlagBaseClan",
 			"UltUpStd", "UltUpPrem", "Premium",
 			"Snake", "Buffalo", "Claw", "BigTrice", "Barakuda", "Drako", "Spider", "Scorpio", "WildBoar",
-			"GunMK1", "GunMK2", "GunKiller", "GunSD", "GunOrganic", "GunAlienHell", "GunOrganic2", "GunTacticalCannon", "GunTurbine"
+			"GunMK1", "GunMK2", "GunKiller", "GunSD", "GunOrganic", "GunAlienHell", "GunOrganic2", "GunTacticalCannon", "GunTurbine", "Cal50"
 		};
 
 		public string Uid;

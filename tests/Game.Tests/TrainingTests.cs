@@ -117,6 +117,11 @@ public class TrainingTests
 			s.Until(() => Vector3.Distance(pickups, bot.transform.position) < 5f); // it reaches the pickups it heads for first
 			s.Until(() => Vector3.Distance(me.transform.position, bot.transform.position) < 10f);
 			s.Until(() => me.Health < me.MaxHealth);
+			// Caught in a bubble (a Claw bot's own, which the tutorial hands the player's id) it comes down when the time ends.
+			bot.PhotonView.RPC("ClawUltEffect", PhotonTargets.All, 2f, false);
+			s.Run("wait 5");
+			Assert.False(bot.onBable);
+			Assert.InRange(bot.transform.position.y, 0f, 1f);
 		}
 	}
 
