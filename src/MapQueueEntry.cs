@@ -30,7 +30,7 @@ public struct MapQueueEntry
 
     public override int GetHashCode()
     {
-        return Name.GetHashCode() + Mode.GetHashCode();
+        return (Name == null ? 0 : Name.GetHashCode()) + Mode.GetHashCode();
     }
 
     public override string ToString()

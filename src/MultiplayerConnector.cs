@@ -244,6 +244,9 @@ public class MultiplayerConnector : MonoBehaviour
 				{
 					PhotonNetwork.room.open = false;
 					PhotonNetwork.room.visible = false;
+					// A room that fills before its map is chosen below gets one now, before the start.
+					if ((string)PhotonNetwork.room.customProperties[RoomProperty.GameCurMap] == string.Empty)
+						ChoiceOfLoaction ();
 					PhotonNetwork.RaiseEvent (MultiplayerConnector.startBattleEvent, null, true, null);
 					Debug.Log("should start...");
 					StartBattle ();

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.Linq;
 
 public class NetworkApi : MonoBehaviour
@@ -51,9 +52,13 @@ public class NetworkApi : MonoBehaviour
     {
         AuthKey = GetHashMd5(app_id + "_" + SM.UserId);
 
-        WWW www = new WWW(SM.protocol + "://" + serverUrl + "?method=login&social=" + SM.socialNet + "&user_id=" + SM.UserId + "&nickname=" + WWW.EscapeURL(nickname) + "&lastname=" + WWW.EscapeURL(lastname) + "&firstname=" + WWW.EscapeURL(firstname) + "&email=" + email + "&auth_key=" + AuthKey);
+        WWW www = new WWW(SM.protocol + "://" + serverUrl + "?method=login&social=" + SM.socialNet + "&user_id=" + SM.UserId + "&nickname=" + WWW.EscapeURL(nickname) + "&lastname=" + WWW.EscapeURL(lastname) + "&firstname=" + WWW.EscapeURL(firstname) + "&email=" + WWW.EscapeURL(email) + "&auth_key=" + AuthKey);
         if (!www.isDone) yield return www;
-        if (!string.IsNullOrEmpty(www.error)) yield break;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Debug.Log(www.error);
+            yield break;
+        }
         if (string.IsNullOrEmpty(www.text))
         {
             Debug.Log("www text empty");
@@ -62,7 +67,7 @@ public class NetworkApi : MonoBehaviour
 
         string _text = www.text.Replace("=&", "=0&");
         string[] pars = _text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.UserId = dic["uid"];
         AuthKey = GetHashMd5(app_id + "_" + SM.UserId);
@@ -87,14 +92,14 @@ public class NetworkApi : MonoBehaviour
         {
             SM.itemsLot[i] = dic["item_l" + (i + 1)];
             SM.itemsGold[i] = int.Parse(dic["item_g" + (i + 1)]);
-            SM.itemsPrice[i] = float.Parse(dic["item_p" + (i + 1)]);
+            SM.itemsPrice[i] = float.Parse(dic["item_p" + (i + 1)], CultureInfo.InvariantCulture);
         }
 
         for (int i = 0; i < SM.premiumLot.Length; i++)
         {
             SM.premiumLot[i] = dic["item_prem_l" + (i + 1)];
             SM.premiumValue[i] = int.Parse(dic["item_prem_g" + (i + 1)]);
-            SM.premiumPrice[i] = float.Parse(dic["item_prem_p" + (i + 1)]);
+            SM.premiumPrice[i] = float.Parse(dic["item_prem_p" + (i + 1)], CultureInfo.InvariantCulture);
         }
 
         SM.gold = int.Parse(dic["gold"]);
@@ -113,7 +118,7 @@ public class NetworkApi : MonoBehaviour
         ActionData acData = new ActionData { Code = dic["ac_code"],
                                              Message = dic["ac_msg"] == "0" ? string.Empty : dic["ac_msg"],
                                              Image = SM.protocol + "://" + actionsUrl + "/" + dic["ac_img"],
-                                             Koef = float.Parse(dic["ac_koef"]) };
+                                             Koef = float.Parse(dic["ac_koef"], CultureInfo.InvariantCulture) };
 
         if (!SM.ActionData.ContainsKey("0"))
         {
@@ -127,7 +132,7 @@ public class NetworkApi : MonoBehaviour
             acData = new ActionData { Code = dic["ac_code2"], 
                                      Message = dic["ac_msg2"] == "0" ? string.Empty : dic["ac_msg2"], 
                                      Image = SM.protocol + "://" + actionsUrl + "/" + dic["ac_img2"], 
-                                     Koef = float.Parse(dic["ac_koef2"]) };
+                                     Koef = float.Parse(dic["ac_koef2"], CultureInfo.InvariantCulture) };
 
             SM.ActionData.Add("1", acData);
 
@@ -147,7 +152,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         List<string> keys = new List<string>(SM.SocialData[SM.UserId].Items.Keys);
         foreach (var key in keys)
@@ -174,7 +179,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.SocialData[SM.UserId].PlayerLevel = int.Parse(dic["level"]);
         SM.SocialData[SM.UserId].PlayerExp = int.Parse(dic["exp"]);
@@ -191,7 +196,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         if (dic["result"] == "succes")
         {
@@ -213,7 +218,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.gold = int.Parse(dic["gold"]);
         if (dic["result"] == "success")
@@ -234,7 +239,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.gold = int.Parse(dic["gold"]);
         SM.premium_timer = int.Parse(dic["premium_timer"]);
@@ -252,7 +257,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
         SM.premium_timer = int.Parse(dic["premium_timer"]);
     }
 
@@ -263,7 +268,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
         SM.gold = int.Parse(dic["gold"]);
         SM.premium_timer = int.Parse(dic["premium_timer"]);
     }
@@ -275,14 +280,14 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
         SM.action_timer = int.Parse(dic["timer"]);
         SM.action_timer2 = int.Parse(dic["timer2"]);
 
         SM.ActionData["0"].Code = dic["code"];
         SM.ActionData["0"].Message = dic["msg"] == "0" ? string.Empty : dic["msg"];
         SM.ActionData["0"].Image = SM.protocol + "://" + actionsUrl + "/" + dic["img"];
-        SM.ActionData["0"].Koef = float.Parse(dic["koef"]);
+        SM.ActionData["0"].Koef = float.Parse(dic["koef"], CultureInfo.InvariantCulture);
 
         if (SM.ActionData["0"].Code != "0")
         {
@@ -292,7 +297,7 @@ public class NetworkApi : MonoBehaviour
         SM.ActionData["1"].Code = dic["code2"];
         SM.ActionData["1"].Message = dic["msg2"] == "0" ? string.Empty : dic["msg2"];
         SM.ActionData["1"].Image = SM.protocol + "://" + actionsUrl + "/" + dic["img2"];
-        SM.ActionData["1"].Koef = float.Parse(dic["koef2"]);
+        SM.ActionData["1"].Koef = float.Parse(dic["koef2"], CultureInfo.InvariantCulture);
 
         if (SM.ActionData["1"].Code != "0")
         {
@@ -302,12 +307,12 @@ public class NetworkApi : MonoBehaviour
 
     public IEnumerator TransformUser(string social_new, string user_id_new)
     {
-        WWW www = new WWW(SM.protocol + "://" + serverUrl + "?method=transform&social=" + SM.socialNet + "&user_id=" + SM.UserId + "&nickname=" + WWW.EscapeURL(SM.SocialData[SM.UserId].NickName) + "&lastname=" + WWW.EscapeURL(SM.SocialData[SM.UserId].LastName) + "&firstname=" + WWW.EscapeURL(SM.SocialData[SM.UserId].FirstName) + "&email=" + SM.SocialData[SM.UserId].Email + "&social_new=" + social_new + "&user_id_new=" + user_id_new + "&auth_key=" + AuthKey);
+        WWW www = new WWW(SM.protocol + "://" + serverUrl + "?method=transform&social=" + SM.socialNet + "&user_id=" + SM.UserId + "&nickname=" + WWW.EscapeURL(SM.SocialData[SM.UserId].NickName) + "&lastname=" + WWW.EscapeURL(SM.SocialData[SM.UserId].LastName) + "&firstname=" + WWW.EscapeURL(SM.SocialData[SM.UserId].FirstName) + "&email=" + WWW.EscapeURL(SM.SocialData[SM.UserId].Email) + "&social_new=" + social_new + "&user_id_new=" + user_id_new + "&auth_key=" + AuthKey);
         if (!www.isDone) yield return www;
         if (!string.IsNullOrEmpty(www.error)) yield break;
         
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         if (dic["result"] == "success")
         {
@@ -326,14 +331,14 @@ public class NetworkApi : MonoBehaviour
             {
                 SM.itemsLot[i] = dic["item_l" + (i + 1)];
                 SM.itemsGold[i] = int.Parse(dic["item_g" + (i + 1)]);
-                SM.itemsPrice[i] = float.Parse(dic["item_p" + (i + 1)]);
+                SM.itemsPrice[i] = float.Parse(dic["item_p" + (i + 1)], CultureInfo.InvariantCulture);
             }
 
             for (int i = 0; i < SM.premiumLot.Length; i++)
             {
                 SM.premiumLot[i] = dic["item_prem_l" + (i + 1)];
                 SM.premiumValue[i] = int.Parse(dic["item_prem_g" + (i + 1)]);
-                SM.premiumPrice[i] = float.Parse(dic["item_prem_p" + (i + 1)]);
+                SM.premiumPrice[i] = float.Parse(dic["item_prem_p" + (i + 1)], CultureInfo.InvariantCulture);
             }
         }
 
@@ -403,7 +408,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.room = dic["room"];
         if (target == "add_user" || target == "add_user1")
@@ -433,7 +438,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.SocialData[SM.UserId].Battles = int.Parse(dic["battles"]);
         SM.SocialData[SM.UserId].Wins = int.Parse(dic["wins"]);
@@ -475,7 +480,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.SocialDataTopAll.Clear();
         if (dic["result"] == "success")
@@ -506,7 +511,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
         
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
         
         if (dic["result"] == "success")
         {
@@ -525,7 +530,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
         
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
 
         SM.heroic_timer = int.Parse(dic["heroic_timer"]);
         SM.box_timer = int.Parse(dic["box_timer"]);

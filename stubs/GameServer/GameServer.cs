@@ -180,8 +180,8 @@ namespace GameServer
 			return int.TryParse(Get(query, key), out value) ? value : 0;
 		}
 
-		// NetworkApi splits answers on '&' and '=' dropping empty parts, so a value may hold neither
-		// and may not be empty; "0" is the game's own spelling of an empty value.
+		// NetworkApi splits answers on '&' and '=', so a value may hold neither; an empty one is
+		// sent as "0", the game's own spelling of an empty value.
 		private static string Clean(string value)
 		{
 			string cleaned = (value ?? string.Empty).Replace("&", string.Empty).Replace("=", string.Empty);

@@ -1,5 +1,8 @@
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 /// <summary>The server calls through TestApi's buttons, as `send SocialManager/TestApi METHOD` runs them.</summary>
@@ -127,6 +130,68 @@ public class ServerCallTests
 			Assert.Equal("GunMK1", Me.FavoriteWeapon);
 			string printed = s.Run("send SocialManager/TestApi LeaderboardDataTopAll", "frames 1");
 			Assert.Contains(SM.UserId + ",TestNick,10,5", printed);
+		}
+	}
+
+	[Fact]
+	public void LoginReadsTheDottedPricesInACommaDecimalLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		try
+		{
+			using (var s = LoggedIn())
+			{
+				Assert.True(SM.IsLogged);
+				Assert.Equal(1000, SM.gold);
+				Assert.Equal(0.99f, SM.itemsPrice[0]);
+			}
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void ALevelUpWithAnEmptyItemsListStillGivesItsGold()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		var server = new HttpListener();
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.Start();
+		// A server that answers a level-up bringing gold and no items, and nothing else.
+		new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext c = server.GetContext();
+					byte[] text = Encoding.UTF8.GetBytes(c.Request.QueryString["method"] == "new_level" ? "result=succes&gold=200&level=2&items=" : string.Empty);
+					c.Response.OutputStream.Write(text, 0, text.Length);
+					c.Response.Close();
+				}
+			}
+			catch (HttpListenerException) { }
+			catch (System.ObjectDisposedException) { }
+		}) { IsBackground = true }.Start();
+		try
+		{
+			using (var s = new Session("127.0.0.1:" + port + "/api"))
+			{
+				s.Run("frames 5", "send SocialManager New_Level", "frames 1");
+				Assert.Equal(200, SM.goldReward);
+				Assert.Equal(1, SM.newLevelAdd);
+				Assert.Empty(SM.newItems);
+			}
+		}
+		finally
+		{
+			server.Close();
 		}
 	}
 
