@@ -159,6 +159,7 @@ public class BotMoveAI : MonoBehaviour
                     timerCount = false;
                     findTarget();
                     situation = 1;
+                    navigator.ResetPath();
                 }
                 PlayerTimer = 0;
             }
@@ -201,7 +202,7 @@ public class BotMoveAI : MonoBehaviour
             {
                 if (Physics.SphereCast(originPos, 2, -transform.right, out hit, 25, mask) && hit.transform.gameObject.layer == 12)
                 {
-                    Car.botCar.PhotonView.RPC("InPlaceRevers", PhotonTargets.All, 10);
+                    botCar.PhotonView.RPC("InPlaceRevers", PhotonTargets.All, 10);
                 }
                 else
                 {
@@ -271,13 +272,14 @@ public class BotMoveAI : MonoBehaviour
         }
     }
     /// <summary>
-    /// distanceToTarget is never reset, so a later call only switches to an enemy closer than the
-    /// best distance found before; the first candidate is taken when it is still 0.
+    /// distanceToTarget is reset on each call, so the nearest enemy now is taken; the first
+    /// candidate is taken while it is still 0.
     /// </summary>
     void findTarget()
     {
         if (targetSpawner.GetComponent<BotSpawner>())
         {
+            distanceToTarget = 0;
             Targets = targetSpawner.GetComponent<BotSpawner>().Targets;
             foreach (var item in Targets)
             {
@@ -342,6 +344,12 @@ public class BotMoveAI : MonoBehaviour
     }
     void randomPoint()
     {
+        // The point is kept until the agent is within 5 of it; then a new one is picked.
+        if (navigator.remainingDistance >= 5)
+        {
+            neizvestnayaHren();
+            return;
+        }
         // A random point within twice shootingDistance (600 by default), snapped to the navmesh
         // within 20 units on area mask 1. If no navmesh point is found, nothing is updated on this
         // frame.
@@ -421,9 +429,8 @@ public class BotMoveAI : MonoBehaviour
         }
         else
         {            
-            // On path failure the destination is a point just off the world origin, not a point
-            // near the car, since tmp is a direction scaled by the frame time.
-            Vector3 tmp = Vector3.forward * Time.deltaTime;
+            // On path failure the destination is a point just ahead of the car.
+            Vector3 tmp = transform.TransformPoint(Vector3.forward * Time.deltaTime);
             navigator.SetDestination(tmp);
         }
         neizvestnayaHren();
@@ -449,7 +456,7 @@ public class BotMoveAI : MonoBehaviour
                 float z_tmp = z_t + (dist_2 / 2) * Mathf.Sin(alfa / rad);
                 if (navigator.CalculatePath(new Vector3(x_tmp, curentTarget.transform.position.y, z_tmp), path))
                 {
-                    Car.botCar.PhotonView.RPC("InPlaceRevers", PhotonTargets.All, 10);
+                    botCar.PhotonView.RPC("InPlaceRevers", PhotonTargets.All, 10);
                     navigator.SetPath(path);
                     
                 }

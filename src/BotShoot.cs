@@ -154,10 +154,10 @@ public class BotShoot : MonoBehaviour
                         if (gm == Gamemode.CommandGame && item.GetComponent<Car>().Team != botCar.Team || gm == Gamemode.deathmatch)
                         {
                             RaycastHit _Hit;
-                            // The hit is not required to be the candidate itself; hitting any
-                            // car's rigidbody or a CameraCloser collider is enough.
+                            // The hit must be the candidate's own rigidbody, or a CameraCloser
+                            // collider.
                             Physics.Raycast(m_thisEffects.position, item_Effects.position - m_thisEffects.position, out _Hit, aimDistance);
-                            if (_Hit.rigidbody != null && _Hit.rigidbody.tag == "Car")
+                            if (_Hit.rigidbody != null && _Hit.rigidbody.gameObject == item)
                             {
                                 carDistance = Vector3.Distance(m_thisEffects.position, item_Effects.position);
                                 targetCarSpec = item;

@@ -108,8 +108,8 @@ public class BotShootingSpecWeapon : CarBase
 		}
 
 
-		// Gating uses the local player's charges and weapon type for both players and bots.
-		if (!IsShooting || Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.NONE || Car.LocalPlayer.NumberChargesSpecWeapon <= 0)
+		// Gating uses this car's own charges and weapon type, for players and bots alike.
+		if (!IsShooting || car.SpecWeapon == TypeSpecWeapon.NONE || car.NumberChargesSpecWeapon <= 0)
 		{
 			IsShooting = false;
 			return;
@@ -119,7 +119,7 @@ public class BotShootingSpecWeapon : CarBase
 		// the delay or reload checks below return early.
 		IsShooting = false;
 
-		if (car.objSpecWeapon != null)
+		if (car.objSpecWeapon != null || car.objSpecWeaponLauncher != null)
 		{
 			float shootDelay = 0;
 			shootDelay = weaponSetup.shootDelay;
@@ -225,11 +225,11 @@ public class BotShootingSpecWeapon : CarBase
 		// later hit message find the matching missile on each peer.
 		m_LastProjectileId++;
 
-		if (Car.LocalPlayer != null) 
+		if (car == Car.LocalPlayer) 
 		{
 			LocalPlayerShooting(_typeSpecWeapon);
 		}
-		else if (Car.botCar != null) 
+		else if (car.isBot) 
 		{
 			BotShooting(_typeSpecWeapon);
 		}
@@ -358,16 +358,16 @@ public class BotShootingSpecWeapon : CarBase
 
 	public void BotShooting(TypeSpecWeapon _typeSpecWeapon)
 	{
-		if((Car.botCar.SpecWeapon == TypeSpecWeapon.missile) 
-			|| (Car.botCar.SpecWeapon == TypeSpecWeapon.HomingMissile) 
-			|| (Car.botCar.SpecWeapon == TypeSpecWeapon.guidedMissile)
-			|| (Car.botCar.SpecWeapon == TypeSpecWeapon.Oil)
-			|| (Car.botCar.SpecWeapon == TypeSpecWeapon.EMP)
-			|| (Car.botCar.SpecWeapon == TypeSpecWeapon.VoidBall)	
-			|| (Car.botCar.SpecWeapon == TypeSpecWeapon.TacticalMissile))
+		if((car.SpecWeapon == TypeSpecWeapon.missile) 
+			|| (car.SpecWeapon == TypeSpecWeapon.HomingMissile) 
+			|| (car.SpecWeapon == TypeSpecWeapon.guidedMissile)
+			|| (car.SpecWeapon == TypeSpecWeapon.Oil)
+			|| (car.SpecWeapon == TypeSpecWeapon.EMP)
+			|| (car.SpecWeapon == TypeSpecWeapon.VoidBall)	
+			|| (car.SpecWeapon == TypeSpecWeapon.TacticalMissile))
 		{
 
-			bool IsLastProjectile = Car.botCar.NumberChargesSpecWeapon <= 0 ? true : false;
+			bool IsLastProjectile = car.NumberChargesSpecWeapon <= 0 ? true : false;
 
 			double timestamp = PhotonNetwork.time;
 
@@ -392,7 +392,7 @@ public class BotShootingSpecWeapon : CarBase
 			PhotonView tmpPhotonViewProjectileMissile = tmpProjectileMissile.GetComponent<PhotonView> ();
 			Quaternion launchRot;
 
-			if (Car.LocalPlayer.SpecWeapon == TypeSpecWeapon.guidedMissile) 
+			if (car.SpecWeapon == TypeSpecWeapon.guidedMissile) 
 			{
 				launchRot = launchRotation;
 			} 
@@ -403,7 +403,7 @@ public class BotShootingSpecWeapon : CarBase
 
 			tmpPhotonViewProjectileMissile.RPC("SendCreateProjectile", PhotonTargets.All, (int)_typeSpecWeapon, GetProjectileSpawnPosition(), launchRot, timestamp, m_LastProjectileId, IsLastProjectile);
 		}
-		else if(Car.botCar.SpecWeapon == TypeSpecWeapon.Shield) 
+		else if(car.SpecWeapon == TypeSpecWeapon.Shield) 
 		{
 			if(PhotonNetwork.offlineMode) 
 			{
@@ -414,7 +414,7 @@ public class BotShootingSpecWeapon : CarBase
 				this.PhotonView.RPC("OnShield", PhotonTargets.All);
 			}
 		}
-		else if(Car.botCar.SpecWeapon == TypeSpecWeapon.Turbo)
+		else if(car.SpecWeapon == TypeSpecWeapon.Turbo)
 		{
 			if(PhotonNetwork.offlineMode) 
 			{
@@ -426,7 +426,7 @@ public class BotShootingSpecWeapon : CarBase
 			}
 
 		}
-		else if(Car.botCar.SpecWeapon == TypeSpecWeapon.X2) 
+		else if(car.SpecWeapon == TypeSpecWeapon.X2) 
 		{
 			if(PhotonNetwork.offlineMode) 
 			{
@@ -438,7 +438,7 @@ public class BotShootingSpecWeapon : CarBase
 			}
 
 		}
-		else if(Car.botCar.SpecWeapon == TypeSpecWeapon.Oil) 
+		else if(car.SpecWeapon == TypeSpecWeapon.Oil) 
 		{
 			if(PhotonNetwork.offlineMode) 
 			{
@@ -586,13 +586,12 @@ public class BotShootingSpecWeapon : CarBase
 		missile.Owner = this.Car;
 		if (Car.LocalPlayer != null) 
 		{
-			// A charge change of -1 is reported for the weapon held by the local player, or by the
-			// bot when there is no local player.
-			this.Car.SendWeapon (Car.LocalPlayer.SpecWeapon, -1, PhotonNetwork.time);
+			// A charge change of -1 is reported for the weapon held by the shooting car.
+			this.Car.SendWeapon (this.Car.SpecWeapon, -1, PhotonNetwork.time);
 		}
 		else if (Car.botCar != null) 
 		{
-			this.Car.SendWeapon (Car.botCar.SpecWeapon, -1, PhotonNetwork.time);
+			this.Car.SendWeapon (this.Car.SpecWeapon, -1, PhotonNetwork.time);
 		}
 
 		AudioSource source = tmpProjectileMissile.GetComponent<AudioSource> ();
@@ -792,7 +791,7 @@ public class BotShootingSpecWeapon : CarBase
 
 		// The button is re-enabled every frame by default; the reload branch below disables it
 		// again while reloading.
-		if ((Car.LocalPlayer != null) && !SpecButton.isEnabled)
+		if (!car.isBot && !SpecButton.isEnabled)
 		{
 			SpecButton.isEnabled = true;
 		}
@@ -805,7 +804,7 @@ public class BotShootingSpecWeapon : CarBase
 			IsShooting = false;
 			weaponSetup.m_rechangeTimeCartridge -= Time.deltaTime;
 
-			if (Car.LocalPlayer != null) 
+			if (!car.isBot) 
 			{
 				SpecButton.isEnabled = false;
 				fireSpecButton.GetComponent<CarSpecShootingButton> ().isFire = false;
@@ -821,7 +820,7 @@ public class BotShootingSpecWeapon : CarBase
 			{
 				weaponSetup.m_numberRoundsCartridge = itemWeapon.numberRoundsCartridge;
 				weaponSetup.m_rechangeTimeCartridge = itemWeapon.rechangeTimeCartridge;
-				if (Car.LocalPlayer != null) 
+				if (!car.isBot) 
 				{
 					SpecButton.isEnabled = true;
 				}
@@ -830,7 +829,7 @@ public class BotShootingSpecWeapon : CarBase
 		}
 		else
 		{
-			if (Car.LocalPlayer != null)
+			if (!car.isBot)
 			{
 				if (weaponSetup.m_rechangeTimeCartridge == -1)
 				{

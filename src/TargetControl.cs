@@ -57,9 +57,9 @@ public class TargetControl : MonoBehaviour
 
     public void GetNewPosition(GameObject deadTarget)
     {
-        // The integer Range excludes its upper bound, so this never picks the last spawn point;
-        // CreateTarget can.
-        int instPoint = Random.Range(0, spawnPoints.Length - 1);
+        // The integer Range excludes its upper bound, so any spawn point can be picked, as in
+        // CreateTarget.
+        int instPoint = Random.Range(0, spawnPoints.Length);
         deadTarget.transform.position = spawnPoints[instPoint].transform.position;
         deadTarget.GetComponent<Rigidbody>().velocity = Vector3.zero;
         deadTarget.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
@@ -139,7 +139,7 @@ public class TargetControl : MonoBehaviour
             GameObject bot = (GameObject)PhotonNetwork.Instantiate(prefab, spawnPoints[Random.Range(0, spawnPoints.Length)].position, Quaternion.identity, 0);
             bot.AddComponent<BotMoveAI>();
 
-            bot.AddComponent<BotMoveAI>().curentTarget = Car.LocalPlayer.gameObject;
+            bot.GetComponent<BotMoveAI>().curentTarget = Car.LocalPlayer.gameObject;
             bot.GetComponent<Car>().SendBaseWeapon(BaseWeapons.Cal50);
             bot.GetComponent<Car>().SetTeam(Team.Blue);
             bot.GetComponent<Car>().NickName = "Bot";

@@ -59,6 +59,44 @@ public class ModeTests
 	}
 
 	[Fact]
+	public void ABotWhoseTargetIsGoneTakesTheNearestCarLeftThoughItIsFartherAway()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car bot = Battle.Bots.First(b => b.GetComponent<BotMoveAI>().curentTarget == null), near = Battle.Bots.First(b => b != bot);
+			BotMoveAI ai = bot.GetComponent<BotMoveAI>();
+			near.transform.position = bot.transform.position + bot.transform.right * 6f;
+			bot.SendWeapon(TypeSpecWeapon.HomingMissile, 5, PhotonNetwork.time);
+			s.Run("frames 2");
+			Assert.Same(near.gameObject, ai.curentTarget);
+			PhotonNetwork.Destroy(near.gameObject);
+			s.Run("frames 2");
+			GameObject nearest = Object.FindObjectsOfType<Car>().Where(c => c != bot).OrderBy(c => Vector3.Distance(c.transform.position, bot.transform.position)).First().gameObject;
+			Assert.True(ai.curentTarget == nearest);
+		}
+	}
+
+	[Fact]
+	public void ABotOnItsRandomPointGoalDrivesToOnePointUntilItIsThere()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car bot = Battle.Bots[0];
+			NavMeshAgent agent = bot.GetComponentInChildren<NavMeshAgent>();
+			System.Func<Vector3> goal = () => agent.transform.position + agent.desiredVelocity.normalized * agent.remainingDistance;
+			// Held still far behind the player, with no health kits to go for (as on the training ground): after 60 s with a spec weapon its goal is a random point.
+			foreach (Car b in Battle.Bots) b.SendStunOn(90f);
+			bot.transform.position = Battle.Me.transform.position - Battle.Me.transform.forward * 300f;
+			bot.GetComponent<BotMoveAI>().HealthPickups = new System.Collections.Generic.List<GameObject>();
+			bot.SendWeapon(TypeSpecWeapon.HomingMissile, 5, PhotonNetwork.time);
+			s.Run("wait 61");
+			Vector3 first = goal();
+			s.Run("frames 10");
+			Assert.True(Vector3.Distance(first, goal()) < 0.1f);
+		}
+	}
+
+	[Fact]
 	public void TheTeamGameSplitsTheRoomIntoTwoTeamsAtTheirSpawnPointsShowsThePingAndScoresTheKills()
 	{
 		using (Session s = Enter("TDM"))
@@ -82,6 +120,29 @@ public class ModeTests
 			Assert.Equal(blueScore, mode.GetTeamScore(Team.Blue));
 			foreach (Team team in new[] { Team.Red, Team.Blue })
 				Assert.Equal(cars.Where(c => c.Team == team).Sum(c => Kills(c)), mode.GetTeamScore(team));
+		}
+	}
+
+	[Fact]
+	public void InTheTeamGameABotDoesNotAimThroughATeammateAtTheEnemyBehindIt()
+	{
+		using (Session s = Enter("TDM"))
+		{
+			Car bot = Battle.Bots.First(b => b.Team == Team.Red), mate = Battle.Bots.First(b => b.Team == Team.Red && b != bot), enemy = Battle.Bots.First(b => b.Team == Team.Blue);
+			Vector3 at = bot.transform.position, ahead = bot.transform.forward;
+			foreach (Car car in Object.FindObjectsOfType<Car>())
+			{
+				car.SendStunOn(30f);
+				car.GetComponent<Rigidbody>().velocity = Vector3.zero;
+				if (car != bot) car.transform.position = at - ahead * 200f;
+			}
+			mate.transform.position = at + ahead * 10f;
+			enemy.transform.position = at + ahead * 40f;
+			s.Run("frames 2");
+			Assert.True(bot.autocannonAimTarget == null);
+			mate.transform.position += bot.transform.right * 10f;
+			s.Run("frames 2");
+			Assert.Same(enemy.gameObject, bot.autocannonAimTarget);
 		}
 	}
 

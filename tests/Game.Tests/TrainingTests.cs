@@ -111,6 +111,7 @@ public class TrainingTests
 			Assert.Equal(6, me.KillCount);
 			Assert.Null(Target);
 			Assert.Equal("Bot", bot.NickName);
+			Assert.Same(me.gameObject, Assert.Single(bot.GetComponents<BotMoveAI>()).curentTarget);
 			Assert.Equal(BaseWeapons.Cal50, bot.BaseWeapons);
 			Assert.Equal(Team.Blue, bot.Team);
 			Vector3 pickups = Host.Find("TrainingPickups").transform.position;

@@ -132,6 +132,31 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void ABotWithTheBotSpecWeaponScriptFiresItsOwnMissileAtItsAimAndSpendsItsOwnCharge()
+	{
+		using (Session s = Arms.Enter())
+		{
+			// The bot script in place of the car script, which would answer the same shot messages; another bot still ahead and aside.
+			Car bot = Battle.Bots[0], aimed = Battle.Bots[1];
+			UnityEngine.Object.Destroy(bot.GetComponent<CarShootingSpecWeapon>());
+			BotShootingSpecWeapon spec = bot.gameObject.AddComponent<BotShootingSpecWeapon>();
+			aimed.transform.position = bot.transform.position + bot.transform.forward * 20f + bot.transform.right * 8f;
+			aimed.transform.rotation = bot.transform.rotation;
+			bot.SendWeapon(TypeSpecWeapon.HomingMissile, 5, PhotonNetwork.time);
+			s.Run("frames 2");
+			Assert.Same(aimed.gameObject, bot.autocannonAimTarget);
+			Transform missile = bot.transform.Find("Chassis/SpecWeapons/HomingMissile(Clone)");
+			spec.IsShooting = true;
+			s.Run("frames 1");
+			Assert.Null(missile.parent);
+			Assert.Equal(4, bot.NumberChargesSpecWeapon);
+			Assert.Equal(TypeSpecWeapon.HomingMissile, bot.SpecWeapon);
+			Assert.True(Vector3.Distance(missile.position, bot.transform.position) < 5f);
+			Assert.True(Vector3.Angle(missile.forward, aimed.transform.position - missile.position) < 5f);
+		}
+	}
+
+	[Fact]
 	public void AMissileThatTouchesACarBeforeItsRayHasFoundAnythingHitsIt()
 	{
 		using (Session s = Arms.Enter())
