@@ -102,11 +102,12 @@ public static class MapScene
 		if (!PhotonNetwork.connected) camera.AddComponent<OfflineMode>();
 	}
 
-	/// <summary>A team's spawn points: the group's own place and eight around it, 40 apart from the middle and 30 from each other, facing the middle.</summary>
+	/// <summary>A team's spawn points: one on the group's own place and eight around it, 40 apart from the middle and 30 from each other, facing the middle.</summary>
 	static GameObject Spawns(Transform spawner, string name, Vector3 middle)
 	{
 		GameObject group = Prefabs.Node(name, spawner);
 		group.transform.position = middle;
+		Prefabs.Node("SpawnMiddle", group.transform).transform.position = middle;
 		for (int i = 0; i < 8; i++)
 		{
 			Transform point = Prefabs.Node("Spawn" + i, group.transform).transform;

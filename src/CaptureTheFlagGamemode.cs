@@ -48,7 +48,7 @@ public class CaptureTheFlagGamemode : MonoBehaviour
         properties.Add("ST", PhotonNetwork.time);
         PhotonNetwork.room.SetCustomProperties(properties);
 
-        GameObject[] cars = GameObject.FindGameObjectsWithTag("Ship");
+        GameObject[] cars = GameObject.FindGameObjectsWithTag("Car");
         for (int i = 0; i < cars.Length; ++i)
         {
             Car car = cars[i].GetComponent<Car>();

@@ -54,6 +54,11 @@ public class CarRespawnButton : MonoBehaviour
 		}
 		#endregion
 
+		if(mineCar == null)
+		{
+			timerLabelObj.SetActive(false);
+		}
+
 		if(timerLabelObj.activeSelf)
 		{
 
@@ -119,7 +124,7 @@ public class CarRespawnButton : MonoBehaviour
 		unlocked = true;
 		unlockTimer = Time.time;
 
-		GetComponent<UIButton>().normalSprite = "RightTopPanel_Autodeath_button";
+		GetComponent<UIButton>().normalSprite = "RightTopPanel_Autodeath_button_active";
 		GetComponent<UIButton>().pressedSprite = "RightTopPanel_Autodeath_button_active";
 	}
 } 

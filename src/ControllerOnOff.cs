@@ -78,14 +78,14 @@ public class ControllerOnOff : MonoBehaviour
 
 	private void ShadowOnOff()
 	{
-		// Earth gravity turns the shadow on and any other gravity turns it off. The second branch
-		// does not check that a shadow component exists.
+		// Earth gravity turns the shadow on and any other gravity turns it off; a car without a shadow is
+		// left as it is.
 		if ((bool)GetComponentInChildren<FS_ShadowSimple>() && typeGravity == TypeGravity.Normal)
 		{
 			FS_ShadowSimple componentInChildren = GetComponentInChildren<FS_ShadowSimple>();
 			componentInChildren.enabled = true;
 		}
-		if (typeGravity != 0)
+		if ((bool)GetComponentInChildren<FS_ShadowSimple>() && typeGravity != 0)
 		{
 			FS_ShadowSimple componentInChildren2 = GetComponentInChildren<FS_ShadowSimple>();
 			componentInChildren2.enabled = false;

@@ -33,9 +33,9 @@ public class PlayerSpawner : MonoBehaviour
 			return;
 		}
 		// Переведем наши точки респавна в массив
-		RedSpawns = RedSpawn.GetComponentsInChildren<Transform>();
-		BlueSpawns = BlueSpawn.GetComponentsInChildren<Transform>();
-		NoneSpawns = NoneSpawn.GetComponentsInChildren<Transform>();
+		RedSpawns = System.Array.FindAll(RedSpawn.GetComponentsInChildren<Transform>(), t => t != RedSpawn.transform);
+		BlueSpawns = System.Array.FindAll(BlueSpawn.GetComponentsInChildren<Transform>(), t => t != BlueSpawn.transform);
+		NoneSpawns = System.Array.FindAll(NoneSpawn.GetComponentsInChildren<Transform>(), t => t != NoneSpawn.transform);
 		// Возведем в квадрат дистанцию, чтобы корень каждый раз не высчитывался
 		spawnDistance *= spawnDistance;
 	}
@@ -140,7 +140,9 @@ public class PlayerSpawner : MonoBehaviour
 		bestSpawn = testSpawn;
 
 		// проверяем на наличие поблизости машинок
-		while (!CheckEmptySpawnPoint(testSpawn.position,testSpawn))
+		// At most ten draws per point; when every draw was taken, the last one drawn is used.
+		int draws = 10 * selectedSpawns.Length;
+		while (!CheckEmptySpawnPoint(testSpawn.position,testSpawn) && --draws > 0)
 		{
 			testSpawn = selectedSpawns[UnityEngine.Random.Range(0, selectedSpawns.Length)];
 			bestSpawn = testSpawn;

@@ -3,6 +3,7 @@ public class SimpleSpector : MonoBehaviour {
 	public GameObject target;
 	public float distance = 10f;
 	public float step = 1f;
+	private Vector3 vel = Vector3.zero;
     // Use this for initialization
     void Start ()
 	{
@@ -10,8 +11,7 @@ public class SimpleSpector : MonoBehaviour {
 	
 	// LateUpdate is called once per frame, after Update has finished
 	void LateUpdate () {
-        // vel starts at zero every frame, so SmoothDamp keeps no speed from the frame before.
-        Vector3 vel=Vector3.zero;
+        // vel is kept from frame to frame, so SmoothDamp carries its speed on.
 		Vector3 destFOV = target.transform.forward * distance;
 		Vector3 camPos = target.transform.position - destFOV;
 		transform.position = Vector3.SmoothDamp(transform.position, camPos, ref vel, Time.deltaTime*step);

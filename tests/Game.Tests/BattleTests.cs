@@ -132,6 +132,53 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheRespawnButtonsTimerShowsAfterAHitAndHidesOnceThePlayersCarsAreGone()
+	{
+		using (Session s = Battle.Enter())
+		{
+			Battle.Me.DealDamage(1f, Elements.Prime, Battle.Bots[0], ClassWeapons.Firearms);
+			s.Run("click " + Battle.Respawn);
+			GameObject timer = Host.Find(Battle.Respawn + "/Timer");
+			Assert.True(timer.activeSelf);
+			// Every car of this client (the player's and the bots it runs) is destroyed while the timer shows.
+			foreach (Car car in UnityEngine.Object.FindObjectsOfType<Car>()) PhotonNetwork.Destroy(car.gameObject);
+			string log = s.Run("frames 3");
+			Assert.DoesNotContain("CarRespawnButton.Update", log);
+			Assert.False(timer.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TheMouseInputsSpecialWeaponButtonStillReachesTheCarOnceThePlayersCarIsGone()
+	{
+		using (Session s = Battle.Enter())
+		{
+			Car bot = Battle.Bots[0];
+			bot.gameObject.AddComponent<CarMouseInput>();
+			PhotonNetwork.Destroy(Battle.Me.gameObject);
+			string log = s.Run("frames 1", "hold Fire2", "frames 2");
+			Assert.DoesNotContain("CarMouseInput.UpdateIsShooting", log);
+			Assert.True(bot.GetComponent<CarShootingSpecWeapon>().IsShooting);
+		}
+	}
+
+	[Fact]
+	public void SpawnPointsAreTheGroupsPointsAndACarGetsOneEvenWhenEveryPointIsTaken()
+	{
+		using (Session s = Battle.Enter())
+		{
+			PlayerSpawner spawner = UnityEngine.Object.FindObjectOfType<PlayerSpawner>();
+			Assert.DoesNotContain(spawner.NoneSpawn.transform, spawner.NoneSpawns);
+			Assert.All(spawner.NoneSpawns, p => Assert.Same(spawner.NoneSpawn.transform, p.parent));
+			// Every point taken: a spawn radius of 100 (squared at Start) reaches a car from each.
+			spawner.spawnDistance = 100 * 100;
+			var spawn = System.Threading.Tasks.Task.Run(() => spawner.FindSpawnPoint(Team.None));
+			Assert.True(spawn.Wait(5000));
+			Assert.Contains(spawn.Result, spawner.NoneSpawns);
+		}
+	}
+
+	[Fact]
 	public void TheDeadCarRespawnsAtASpawnPointWithFullHealthAfterTheDelay()
 	{
 		using (Session s = Battle.Enter())

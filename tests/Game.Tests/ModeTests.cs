@@ -193,6 +193,26 @@ public class ModeTests
 		}
 	}
 
+	[Fact]
+	public void TheMasterRestartsTheEndedCaptureTheFlagRoundWithAKeyAndEveryCarDrivesAgainFromItsSpawnPoints()
+	{
+		using (Session s = Enter("TDM", "click UIRoot/BattleButton", "frames 3", "click UIRoot/LeaveQueueButton", "frames 3"))
+		{
+			// The manager's own round end takes the player back to the Menu; without it the round waits for the master's key.
+			Object.FindObjectOfType<GamemodeManager>().enabled = false;
+			PlayerSpawner spawner = Object.FindObjectOfType<PlayerSpawner>();
+			Car me = Battle.Me;
+			me.transform.position = new Vector3(0f, 0.5f, 300f);
+			SetRoom(RoomProperty.BlueScore, CaptureTheFlagGamemode.TotalFlagCaptures);
+			s.Run("frames 110");
+			Assert.Equal(0f, Time.timeScale);
+			s.Run("key Space");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(0, PhotonNetwork.room.customProperties[RoomProperty.BlueScore]);
+			Assert.Contains(spawner.RedSpawns, p => Vector3.Distance(p.position, me.transform.position) < 1f);
+		}
+	}
+
 	[Theory]
 	[InlineData(5, 0, 0, true, Team.Blue)]
 	[InlineData(0, 5, 0, true, Team.Red)]
