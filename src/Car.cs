@@ -558,6 +558,7 @@ public class Car : CarBase
 		m_maxHealth = m_Health;
 
 		m_speedRate = GetComponent<RCCCarControllerV2>().speedRate;
+		rigid = GetComponent<Rigidbody>();
 		m_speed = GetComponent<RCCCarControllerV2>().maxspeed;
 
 		//HUD
@@ -1158,22 +1159,22 @@ public class Car : CarBase
 		switch (element)
 		{
 			case Elements.Water:
-				elementResist = currentLevelCarKoef.resistAcid*botHeroicKoef;
+				elementResist = currentLevelCarKoef.resistWater*botHeroicKoef;
 				break;
 			case Elements.Ether:
-				elementResist = currentLevelCarKoef.resistAir*botHeroicKoef;
+				elementResist = currentLevelCarKoef.resistEther*botHeroicKoef;
 				break;
 			case Elements.Earth:
 				elementResist = currentLevelCarKoef.resistEarth*botHeroicKoef;
 				break;
 			case Elements.Air:
-				elementResist = currentLevelCarKoef.resistEther*botHeroicKoef;
+				elementResist = currentLevelCarKoef.resistAir*botHeroicKoef;
 				break;
 			case Elements.Fire:
 				elementResist = currentLevelCarKoef.resistFire*botHeroicKoef;
 				break;
 			case Elements.Acid:
-				elementResist = currentLevelCarKoef.resistMetal*botHeroicKoef;
+				elementResist = currentLevelCarKoef.resistAcid*botHeroicKoef;
 				break;
 			case Elements.NeutralPure:
 				elementResist = 0.0f;
@@ -1327,8 +1328,8 @@ public class Car : CarBase
 		CsGlobals.Car cars = CsGlobals.carList.Find(x => x.name == PhotonView.gameObject.name.Replace("(Clone)", string.Empty));
 		
 		currentLevelCarKoef.resistEther =
-						cars.resistAcid + consumablePercentArmor + (100 -
-						cars.resistAcid - consumablePercentArmor)*CsGlobals.resistKoeffA*
+						cars.resistEther + consumablePercentArmor + (100 -
+						cars.resistEther - consumablePercentArmor)*CsGlobals.resistKoeffA*
 						(1 - Mathf.Exp(-CsGlobals.resistLambda*LevelInBattle/CsGlobals.maxLevelInBattle));
 		currentLevelCarKoef.resistAir =
 						cars.resistAir + consumablePercentArmor + (100 -
@@ -1764,7 +1765,8 @@ public class Car : CarBase
 			controllOn = false;
 			m_Health = 0;
 
-			PhotonView.RPC("MakeExplosionEffects", PhotonTargets.All);
+			if (PhotonView.isMine)
+				PhotonView.RPC("MakeExplosionEffects", PhotonTargets.All);
 
 			//disable chassis
 			transform.Find("Wheel Colliders").gameObject.SetActive(false);
@@ -2232,6 +2234,7 @@ public class Car : CarBase
 		//без останвки цикла каждую секунду
 		if ((ultTime > 0) && !isDead)
 		{
+			float damage;
 			if (isPersentDamage)
 			{
 				CsGlobals.Car car = CsGlobals.carList.Find(
@@ -2277,6 +2280,9 @@ public class Car : CarBase
 		if (!isActive)
 			//включение эффектов
 		{
+			// a car already in the bubble stays in it as it is, as BableTouch does
+			if (onBable)
+				return;
 			transform.Find("Effects/WaterShieldMobile").gameObject.SetActive(true);
 			controllOn = isActive;
 			rigid.useGravity = isActive;
@@ -2358,6 +2364,8 @@ public class Car : CarBase
 	IEnumerator ClawUltOff(float effectTime)
 	{
 		yield return new WaitForSeconds(effectTime);
+		if (!onBable)
+			yield break;
 		onBable = false;
 		ClawUltEffect(0, true);
 	}

@@ -311,7 +311,7 @@ public class CarUlt : CarBase
         else
         {
             car.DealDamage(car.Health * 2, (Elements) elementInt, PhotonView.Find(ddCar).GetComponent<Car>(), ClassWeapons.Ult);
-            StopCoroutine(DrakoDotDamage(0, 0, ddCar, elementInt));
+            fullTime = 0;
         }
 
         yield return new WaitForSeconds(stepTime);
@@ -360,6 +360,7 @@ public class CarUlt : CarBase
             if ((barakudaSpecWeaponName != barakudaSpecWeaponSetup.gameObject.name) || (specWeaponDelay != barakudaSpecWeaponSetup.shootDelay))
             {
                 barakudaSpecWeaponSetup.shootDelay = barakudaSpecWeaponSetup.shootDelay * shootDelayCoef;
+                specWeaponDelay = barakudaSpecWeaponSetup.shootDelay;
                 barakudaSpecWeaponName = barakudaSpecWeaponSetup.gameObject.name;
             }
         }
@@ -390,7 +391,8 @@ public class CarUlt : CarBase
     public void BigTriceUltFx(int viewID)
     {
         rcc = GetComponent<RCCCarControllerV2>();
-        specButton = GameObject.Find("FireButton").GetComponent<CarSpecShootingButton>();        
+        if (PhotonView.isMine && !GetComponent<Car>().isBot)
+            specButton = GameObject.Find("FireButton").GetComponent<CarSpecShootingButton>();
         StartCoroutine(BigTriceHeal(1.0f, timeShield));
     }
 
@@ -403,7 +405,8 @@ public class CarUlt : CarBase
             {
                 effect.gameObject.GetComponent<EffectTime>().StartTimer(timeShield);
             }
-            specButton.enabled = false;
+            if (specButton != null)
+                specButton.enabled = false;
             b_TriceTimerStart = true;
             GetComponent<CarShootingSpecWeapon>().ShieldTimer = timeShield;
             PhotonView.RPC("OnShield", PhotonTargets.All);
@@ -420,7 +423,8 @@ public class CarUlt : CarBase
         {
             fullTime = 0;
             StopCoroutine(BigTriceHeal(0, 0));
-            specButton.enabled = true;
+            if (specButton != null)
+                specButton.enabled = true;
             b_TriceTimerStart = false;
             onStop = false;
         }
@@ -518,7 +522,7 @@ public class CarUlt : CarBase
                     {
                         if (hit.collider.gameObject.tag == "Car")
                         {
-                            if (enemyCarList.Count <= maxEnemies || maxEnemies != 0)
+                            if (enemyCarList.Count < maxEnemies || maxEnemies == 0)
                             {
                                 enemyCarList.Add(usr);
                             }
@@ -572,7 +576,8 @@ public class CarUlt : CarBase
     [PunRPC]
     public void OnLightningLeveler(int index, int targetViewId)
     {
-        Transform target = PhotonView.Find(targetViewId).gameObject.transform;
+        PhotonView targetView = PhotonView.Find(targetViewId);
+        Transform target = targetView != null ? targetView.transform : null;
         if (target != null)
         {
             for (int i = 1; i < 4; i++)
@@ -716,11 +721,11 @@ public class CarUlt : CarBase
         pm.SetCreationTime(createTime);
         pm.SetProjectileId(projectileId);
         pm.Owner = Car;
-        Car.SendWeapon(Car.LocalPlayer.SpecWeapon, -1, PhotonNetwork.time);
+        Car.SendWeapon(Car.SpecWeapon, -1, PhotonNetwork.time);
         go.GetComponent<AudioSource>().Stop();
         go.GetComponent<AudioSource>().Play();
 
-        if (CsGlobals.myCurrentCar.current == "Snake")
+        if (carName == "Snake")
         {
             GameObject[] gameObjList = GameObject.FindGameObjectsWithTag("Car");
 

@@ -34,12 +34,13 @@ public class CarUltraButton : MonoBehaviour
     void Update()
     {
         // The search runs every frame until the locally owned Dozer is found; after that only
-        // targeting and holding run.
+        // targeting and holding run, and the target is kept while it is held.
         if (!flagDozer)
             FindDozer();
         else
         {
-            FindEnemy();
+            if (!flagTimer)
+                FindEnemy();
             CatchEnemy();
         }
     }
@@ -75,6 +76,8 @@ public class CarUltraButton : MonoBehaviour
                 carEnemy = hitCars.transform.gameObject;
                 flagCatch = true;
             }
+            else
+                flagCatch = false;
         }
         else
             flagCatch = false;

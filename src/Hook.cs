@@ -14,6 +14,12 @@ public class Hook : MonoBehaviour
 
 	void Update ()
 	{
+        // The hook ends with the hooked car or its owner, e.g. when a player leaves.
+        if (hookCar == null || ownerGo == null)
+        {
+            Destroy(gameObject);
+            return;
+        }
         // Squared distance, compared against hookedDist, which HookCar squares.
         float dist = (ownerGo.transform.position - hookCar.transform.position).sqrMagnitude;
         if(hooked)
@@ -21,8 +27,8 @@ public class Hook : MonoBehaviour
             lr.SetPosition(0, ownerHook.position);
             lr.SetPosition(1, hookCar.transform.position);
             Vector3 dirVector = ownerGo.transform.position - hookCar.transform.position;
-            // Pulls the hooked car toward the owner; the speed grows with distance and frame time.
-            rb.velocity = dirVector * speed * Time.deltaTime;
+            // Pulls the hooked car toward the owner; the speed grows with distance.
+            rb.velocity = dirVector * speed * Time.fixedDeltaTime;
         }
         else
         {
@@ -51,6 +57,7 @@ public class Hook : MonoBehaviour
 
     void OnDestroy()
     {
-        rb.velocity = Vector3.zero;
+        if (rb != null)
+            rb.velocity = Vector3.zero;
     }
 }

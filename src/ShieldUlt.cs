@@ -18,9 +18,10 @@ public class ShieldUlt : MonoBehaviour
 
     void OnTriggerEnter(Collider enemyCar) 
     {
-        Team team = Car.LocalPlayer.Team;
+        Team team = transform.root.GetComponent<Car>().Team;
 
-        if (enemyCar.CompareTag("Car") && enemyCar.gameObject.GetComponent<Car>() != null)
+        // Only the shield owner's client sends the hit, so it counts once.
+        if (transform.root.GetComponent<PhotonView>().isMine && enemyCar.CompareTag("Car") && enemyCar.gameObject.GetComponent<Car>() != null)
         {
 
            // With Team.None every car is damaged; otherwise only cars of another team are.

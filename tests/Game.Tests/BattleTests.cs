@@ -267,6 +267,27 @@ public class BattleTests
 		}
 	}
 
+	[Theory]
+	[InlineData("Snake")]
+	[InlineData("Claw")]
+	public void EachElementsHitIsResistedByTheCarsResistOfThatElement(string name)
+	{
+		using (Session s = Arms.Enter(name))
+		{
+			Car me = Battle.Me;
+			CsGlobals.Car data = CsGlobals.carList.Find(c => c.name == name);
+			float level = me.LevelInBattle, max = CsGlobals.maxLevelInBattle;
+			foreach (Elements element in new[] { Elements.Water, Elements.Acid, Elements.Air, Elements.Ether })
+			{
+				float own = (float)typeof(CsGlobals.Car).GetField("resist" + element).GetValue(data);
+				float resist = own + (100 - own) * CsGlobals.resistKoeffA * (1 - Mathf.Exp(-CsGlobals.resistLambda * level / max));
+				float health = me.Health;
+				me.DealDamage(100f, element, null, ClassWeapons.Other);
+				Assert.Equal(100f * (1 - data.armor / (data.armor + 4500f)) * (1 - resist / 100), health - me.Health, 3);
+			}
+		}
+	}
+
 	[Fact]
 	public void LevelInBattleIsTheLastRowOfTheExperienceTableThatWasPassed()
 	{

@@ -317,6 +317,53 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void ARespawnWithNoBubbleBeforeKeepsTheUltsDamage()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me;
+			float percent = me.GetComponent<CarUlt>().damageUltPercent;
+			s.Run("click " + Battle.Respawn, "click " + Battle.Respawn);
+			s.Until(() => !me.isDead, "frames 2");
+			s.Run("frames 2");
+			Assert.Equal(percent, me.GetComponent<CarUlt>().damageUltPercent);
+		}
+	}
+
+	[Fact]
+	public void ABurnTakenWhileTheX2BoostRunsLeavesTheGunsDamageToComeBack()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me, bot = Battle.Bots[0];
+			CarShooting gun = me.GetComponent<CarShooting>();
+			s.Pick(TypeSpecWeapon.X2);
+			gun.enabled = false; // its shots would set its damage anew
+			float damage = gun.damage;
+			s.Run("press " + Arms.Fire, "release " + Arms.Fire);
+			Assert.True(me.onX2);
+			// As a Drako's or Snake's ult projectile sends it.
+			me.PhotonView.RPC("PeriodicDamage", PhotonTargets.All, 2f, 15f, false, (int)Elements.Fire, bot.PhotonView.viewID);
+			s.Run("wait 5.5");
+			Assert.False(me.onX2);
+			Assert.Equal(damage, gun.damage);
+		}
+	}
+
+	[Fact]
+	public void ABotsBigTriceShieldLeavesThePlayersFireButtonOn()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car bot = Battle.Bots[0];
+			// As a BigTrice bot's ult sends it.
+			bot.PhotonView.RPC("BigTriceUltFx", PhotonTargets.All, bot.PhotonView.viewID);
+			s.Run("frames 1");
+			Assert.True(Host.Find(Arms.Fire).GetComponent<CarSpecShootingButton>().enabled);
+		}
+	}
+
+	[Fact]
 	public void DrakosUltimateSetsTheBotAheadBurningUntilItsTime()
 	{
 		using (Session s = Arms.Enter("Drako"))
