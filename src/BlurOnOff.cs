@@ -26,7 +26,10 @@ public class BlurOnOff : MonoBehaviour {
 		blurOn = !blurOn;
 		// Saved on every click, so the choice is restored on the next Start.
 		PlayerPrefsX.SetBool("CameraBlurOn", blurOn);
-		mc.GetComponent<CameraMotionBlur>().enabled = blurOn; 
+		if (mc.GetComponent<CameraMotionBlur>())
+		{
+			mc.GetComponent<CameraMotionBlur>().enabled = blurOn; 
+		}
 			
 	}
 }

@@ -125,8 +125,8 @@ public class InitSettings : MonoBehaviour
 
 		if (gearShiftRate)
 		{
-			// No car value is read here, so the slider takes whatever value the previous block
-			// left, which is the total gear count when that field is set.
+			RCCCarControllerV2 component = Car.LocalPlayer.GetComponent<RCCCarControllerV2>();
+			value = component.gearShiftRate;
 			maxValue = gearShiftRate.GetComponent<SliderHandler>().maxValue;
 			minValue = gearShiftRate.GetComponent<SliderHandler>().minValue;
 			gearShiftRate.GetComponent<UISlider>().value = (value - minValue) / (maxValue - minValue);

@@ -341,9 +341,8 @@ public class MainWnd : MonoBehaviour {
     int i = 0;
     foreach(CsGlobals.Consumable consumable in CsGlobals.consumableList) {
       if(consumable.group == GroupConsumable.Consumable) {
-        // The indexer runs before the ContainsKey check on the next line, so an item missing from
-        // Items throws here.
-        consumable.quantity = SM.SocialData[SM.UserId].Items[consumable.name];
+        // An item missing from Items counts as none owned.
+        consumable.quantity = SM.SocialData[SM.UserId].Items.ContainsKey(consumable.name) ? SM.SocialData[SM.UserId].Items[consumable.name] : 0;
         if(SM.SocialData[SM.UserId].Items.ContainsKey(consumable.name) && SM.SocialData[SM.UserId].Items[consumable.name] >= 1) {
           int count = 0;
           foreach(CsGlobals.MyCar car in CsGlobals.myCarList) {
@@ -394,7 +393,7 @@ public class MainWnd : MonoBehaviour {
     int i = 0;
     foreach(CsGlobals.Consumable consumable in CsGlobals.consumableList) {
       if(consumable.group == GroupConsumable.UltUp) {
-        consumable.quantity = SM.SocialData[SM.UserId].Items[consumable.name];
+        consumable.quantity = SM.SocialData[SM.UserId].Items.ContainsKey(consumable.name) ? SM.SocialData[SM.UserId].Items[consumable.name] : 0;
         if(SM.SocialData[SM.UserId].Items.ContainsKey(consumable.name) && SM.SocialData[SM.UserId].Items[consumable.name] >= 1) {
           int count = 0;
           foreach(CsGlobals.MyCar car in CsGlobals.myCarList) {

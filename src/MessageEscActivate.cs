@@ -18,13 +18,13 @@ public class MessageEscActivate : MonoBehaviour {
 
   void OnDisable()
   {
-      // Clears the reference on the window active now; if a different window became active since
-      // OnEnable, the originally registered one keeps its reference.
-      if (mainWnd != null && mainWnd.activeSelf)
+      // Clears the reference on the window that OnEnable registered, even if another window is
+      // active now.
+      if (mainWnd != null && mainWnd.GetComponent<EscapeGame>().messageWnd == gameObject)
           mainWnd.GetComponent<EscapeGame>().messageWnd = null;
-      else if (storeWnd != null && storeWnd.activeSelf)
+      else if (storeWnd != null && storeWnd.GetComponent<EscapeGame>().messageWnd == gameObject)
           storeWnd.GetComponent<EscapeGame>().messageWnd = null;
-      else if (wikiWnd != null && wikiWnd.activeSelf)
+      else if (wikiWnd != null && wikiWnd.GetComponent<EscapeGame>().messageWnd == gameObject)
           wikiWnd.GetComponent<EscapeGame>().messageWnd = null;
   }
 }

@@ -382,9 +382,7 @@ public class ShopWndActivate : MonoBehaviour {
         // CarTitle text that RefreshCar sets.
         RefreshCar();
         if (WeaponsGrid.activeSelf) {
-            // Only string.Empty is tested here, unlike the IsNullOrEmpty checks used for the other
-            // tabs, so a null mountedWeaponName takes the first branch.
-            if (currentMyCar.mountedWeaponName != string.Empty) {
+            if (!string.IsNullOrEmpty(currentMyCar.mountedWeaponName)) {
                 RefreshSelWeapon(currentMyCar.mountedWeaponName);
                 transform.Find("WikiInfoPanelWeapon").GetComponent<WikiInfoActivate>().RefreshItemInfo(currentMyCar.mountedWeaponName, ClassWeapons.Weapon);
             } else {
@@ -561,10 +559,11 @@ public class ShopWndActivate : MonoBehaviour {
                 break;
             case CsGlobals.MySelectedCar.WeaponStatus.Mount:
                 buyBtn.SetActive(true);
-                // In the Mount state only the highlighted item is enabled, and others keep their
-                // previous isEnabled value, unlike the same case in UpdateRam.
+                // In the Mount state only the highlighted item is enabled, as in UpdateRam.
                 if (goSelWeapon != null && weaponItem == goSelWeapon) {
                     buyBtn.GetComponent<UIButton>().isEnabled = true;
+                } else {
+                    buyBtn.GetComponent<UIButton>().isEnabled = false;
                 }
                 buyBtn.GetComponent<UIButton>().normalSprite = "upgrade_mount_bg";
                 buyBtn.GetComponent<UIButton>().hoverSprite = "upgrade_mount_bg";
@@ -779,10 +778,8 @@ public class ShopWndActivate : MonoBehaviour {
                 thisWeapon.transform.Find("Title").GetComponent<UILocalize>().key = consumableName + "_name_weapon_up";
                 if (consumable.flagVisCenaNumber) {
                     if (consumable.name != "Premium") {
-                        // The user's count is indexed directly here, unlike UpdateConsumable, so
-                        // an item that is missing from Items throws while the grid is being
-                        // filled.
-                        thisWeapon.transform.Find("QuantityVal").GetComponent<UILabel>().text = this.SM.SocialData[this.SM.UserId].Items[consumable.name].ToString();
+                        // An item that is missing from Items shows a count of 0.
+                        thisWeapon.transform.Find("QuantityVal").GetComponent<UILabel>().text = this.SM.SocialData[this.SM.UserId].Items.ContainsKey(consumable.name) ? this.SM.SocialData[this.SM.UserId].Items[consumable.name].ToString() : "0";
                     } else {
                         thisWeapon.transform.Find("QuantityVal").GetComponent<UILabel>().text = string.Empty;
                     }

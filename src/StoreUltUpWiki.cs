@@ -30,6 +30,9 @@ public class StoreUltUpWiki : MonoBehaviour {
         {
             Destroy(weapon.gameObject);	
 		}
+		// Destroy waits for the frame's end, so the old items leave the grid now and the name
+		// lookups below find the new ones.
+		UltUpGrid.transform.DetachChildren();
 		
         Store.Fill_UltUpGrid();
 		RefreshPanel(consumableName);
@@ -114,9 +117,8 @@ public class StoreUltUpWiki : MonoBehaviour {
 		description.key = name + "_note_weapon_up";
 			description.OnLocalize();
 		
-		// The indexer is read before the ContainsKey check below, so a name missing from Items
-		// throws here and never reaches the locked branch.
-		quantity = SM.SocialData[SM.UserId].Items[name];
+		// A name missing from Items counts as none and takes the locked branch below.
+		quantity = SM.SocialData[SM.UserId].Items.ContainsKey(name) ? SM.SocialData[SM.UserId].Items[name] : 0;
 		
 		if(SM.SocialData[SM.UserId].Items.ContainsKey(name) && SM.SocialData[SM.UserId].Items[name] >= 0) {
 			locked.SetActive(false);

@@ -145,6 +145,7 @@ public class StoreWeaponWiki : MonoBehaviour {
 			mountedLabel.SetActive(false);
 			mount.SetActive(false);
 			buy.SetActive(false);
+			price.SetActive(false);
 			locked.SetActive(true);
 			
 			// The level label is only overwritten when a level is known, so it otherwise keeps the

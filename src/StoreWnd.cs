@@ -217,13 +217,13 @@ public class StoreWnd : MonoBehaviour {
 				consumable.GetComponent<StoreCarItemWiki>().WikiOrStore = true;
 			
 				// This caches the owned count on the shared list entry. A name missing from Items
-				// throws.
-				el.quantity = SM.SocialData[SM.UserId].Items[el.name];
+				// counts as none owned.
+				el.quantity = SM.SocialData[SM.UserId].Items.ContainsKey(el.name) ? SM.SocialData[SM.UserId].Items[el.name] : 0;
 				
 				consumable.name = el.name;
 				consumable.transform.Find("CarBackground").GetComponent<UISprite>().spriteName = el.name;
 				
-				if(SM.SocialData[SM.UserId].Items[el.name] > 0) {
+				if(SM.SocialData[SM.UserId].Items.ContainsKey(el.name) && SM.SocialData[SM.UserId].Items[el.name] > 0) {
 					int count_mounted = 0;
 					foreach (var p in CsGlobals.myCarList)
             		{
@@ -267,12 +267,12 @@ public class StoreWnd : MonoBehaviour {
 				ultUp.transform.localScale = new Vector3(1, 1, 1);
 				ultUp.GetComponent<StoreCarItemWiki>().WikiOrStore = true;
 			
-				el.quantity = SM.SocialData[SM.UserId].Items[el.name];
+				el.quantity = SM.SocialData[SM.UserId].Items.ContainsKey(el.name) ? SM.SocialData[SM.UserId].Items[el.name] : 0;
 				
 				ultUp.name = el.name;
 				ultUp.transform.Find("CarBackground").GetComponent<UISprite>().spriteName = el.name;
 				
-				if(SM.SocialData[SM.UserId].Items[el.name] > 0) {
+				if(SM.SocialData[SM.UserId].Items.ContainsKey(el.name) && SM.SocialData[SM.UserId].Items[el.name] > 0) {
 					int count_mounted = 0;
 					foreach (var p in CsGlobals.myCarList)
             		{
@@ -305,6 +305,7 @@ public class StoreWnd : MonoBehaviour {
 	/// </summary>
 	public void ButtonActivate(StoreBtnGroup.StoreButtonType button)
     {
+		CsGlobals.mySelectedCar.onChange -= SelectCarHandler;
 		CarsGrid.SetActive(false);
 		CarsWikiPanel.SetActive(false);
 		WeaponsGrid.SetActive(false);
@@ -321,7 +322,7 @@ public class StoreWnd : MonoBehaviour {
 				CarsGrid.SetActive(true);
 				CarsWikiPanel.SetActive(true);
 				// Recreating mySelectedCar drops the handlers that were attached to the old
-				// instance.
+				// instance; the store's own handler is attached again after the switch.
 				if(prevCarName != string.Empty) {
 					CsGlobals.mySelectedCar = new CsGlobals.MySelectedCar(prevCarName);
 				}
@@ -340,6 +341,8 @@ public class StoreWnd : MonoBehaviour {
 				break;
 			
         }
+		// The tab's panel may have recreated mySelectedCar, so the handler moves to the one in use.
+		CsGlobals.mySelectedCar.onChange += SelectCarHandler;
 		
 		// The scroll view is reset so a newly shown grid starts at its left edge.
 		UIScrollView scroll = ModuleScrollView.GetComponent<UIScrollView>();

@@ -18,6 +18,7 @@ public class RCCCarControllerV2 : MonoBehaviour
 	public float speedRate = 40f;
 	public float engineTorque = 1500f, brake = 2000f, steerAngle = 40f, antiRoll = 5000f;
 	public int totalGears = 6;
+	public float gearShiftRate = 10f;
 	public float gasInput, steerInput, brakeInput, handbrakeInput;
 	/// <summary>The game's TypeGravity, kept as set.</summary>
 	public Enum typeGravity;

@@ -221,6 +221,7 @@ public class BattleTests
 			Assert.Equal(0.4f, (float)s.Get(Panel + "mass", "UISlider", "value"), 3);
 			Assert.Equal("1500", s.Get(Panel + "mass/Thumb", "UILabel", "text"));
 			Assert.Equal("120", s.Get(Panel + "maxSpeed/Thumb", "UILabel", "text"));
+			Assert.Equal("10", s.Get(Panel + "gearShiftRate/Thumb", "UILabel", "text"));
 			Assert.Equal("RWD", s.Get(Panel + "wheelTypeChoise", "UIPopupList", "value"));
 			Host.Find(Panel + "mass").GetComponent<UISlider>().value = 0.8f;
 			Host.Find(Panel + "wheelTypeChoise").GetComponent<UIPopupList>().value = "FWD";

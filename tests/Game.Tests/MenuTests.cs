@@ -107,6 +107,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ConsumablesTheServerLeavesOutCountAsNoneInTheGaragesDropdowns()
+	{
+		using (Session s = Menu.Start())
+		{
+			// A server that lists only the consumables the player has: a Deadeye Premium and an Ult Up Premium
+			var items = SocialManager.Instance.SocialData[SocialManager.Instance.UserId].Items;
+			foreach (CsGlobals.Consumable c in CsGlobals.consumableList) items.Remove(c.name);
+			items["DeadeyePrem"] = items["UltUpPrem"] = 1;
+			s.Run("click UIRoot/WikiButton", "frames 2", "click UIRoot/HeaderPanel/Header/Back");
+			Assert.NotNull(Host.Find(Garage + "Dropdown/ConsumableGrid/DeadeyePrem"));
+			Assert.NotNull(Host.Find(Garage + "Dropdown/UltUpGrid/UltUpPrem"));
+		}
+	}
+
+	[Fact]
 	public void ChoosingALocationShowsItAndTheModeWindowMarksTheCurrentMode()
 	{
 		using (Session s = Menu.Start())
@@ -149,6 +164,18 @@ public class MenuTests
 			s.Run("click UIRoot/Options/HideInterface");
 			Assert.Equal(0f, s.Get("UIRootArea", "UIPanel", "alpha"));
 			Assert.Null(GameObject.Find("Canvas"));
+		}
+	}
+
+	[Fact]
+	public void WithNoBlurOnTheCameraTheBlurOptionIsStillKept()
+	{
+		using (Session s = Menu.Start())
+		{
+			Object.DestroyImmediate(Camera.main.GetComponent<UnityStandardAssets.ImageEffects.CameraMotionBlur>());
+			s.Run("click UIRoot/MainWnd/OptionsButton");
+			Assert.DoesNotContain("Exception", s.Run("click UIRoot/Options/Blur"));
+			Assert.True(PlayerPrefsX.GetBool("CameraBlurOn", false));
 		}
 	}
 

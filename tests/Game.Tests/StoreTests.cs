@@ -146,6 +146,18 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ACarSelectedWhileTheStoreShowsAnotherTabClosesIt()
+	{
+		using (Session s = Menu.Start())
+		{
+			s.Run(OpenStore, "frames 2", "click " + Store + "Tabs/Weapons");
+			CsGlobals.mySelectedCar.selected = "Snake";
+			Assert.False(Menu.Shown("UIRoot/Store"));
+			Assert.True(Menu.Shown("UIRoot/MainWnd"));
+		}
+	}
+
+	[Fact]
 	public void TheWikisFourPagesShowTheClickedEntry()
 	{
 		using (Session s = Menu.Start())
