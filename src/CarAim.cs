@@ -91,12 +91,12 @@ public class CarAim : MonoBehaviour {
 
 						RaycastHit result;
 
-						// A car counts only if the first collider hit is tagged Car, so scenery in
-						// between rejects it.
+						// A car counts only if the first collider hit is that car, so scenery or
+						// another car in between rejects it.
 						Physics.Raycast(carAimOwnerEffects.transform.position, 
 						                		carObj.transform.Find("Effects").position - carAimOwnerEffects.transform.position, out result, aimDistance);
 
-						if(result.collider != null && result.collider.gameObject.tag == "Car")
+						if(result.collider != null && result.collider.gameObject == carObj)
 						{
 							minDistance = Vector3.Distance(carAimOwnerEffects.transform.position, carObj.transform.position);
 							closestCarInAngle = carObj;

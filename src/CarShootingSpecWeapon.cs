@@ -549,8 +549,8 @@ public class CarShootingSpecWeapon : CarBase
 		proj.SetProjectileId(projectileId);
 		proj.Owner = Car;
 		
-		// Reports one charge used (-1) for the local player's weapon type.
-		Car.SendWeapon(Car.LocalPlayer.SpecWeapon, -1, PhotonNetwork.time);
+		// Reports one charge used (-1) for this car's weapon type.
+		Car.SendWeapon(Car.SpecWeapon, -1, PhotonNetwork.time);
 		
 		wpn.GetComponent<AudioSource>().Stop();
 		wpn.GetComponent<AudioSource>().Play();

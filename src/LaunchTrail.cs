@@ -66,8 +66,8 @@ public class LaunchTrail : MonoBehaviour
 		base.transform.localPosition = new Vector3(0f, 0f, 0f);
 		base.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
 		base.transform.parent = null;
-		// Changes only a copy of the rotation, so the transform's facing is not altered.
-		base.transform.localRotation.SetLookRotation(endPoint);
+		// Faces the trail toward the end point.
+		base.transform.rotation = Quaternion.LookRotation(endPoint - base.transform.position);
 		launchStart = true;
 		SetState(true);
 		Debug.Log("endPoint " + endPoint);

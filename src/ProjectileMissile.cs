@@ -291,7 +291,7 @@ public class ProjectileMissile:ProjectileBase{
 							else if (m_Owner.name == "Target(Clone)")
 							{
 								hitCar.GetComponent<PhotonView> ().RPC ("OnGunHit2", PhotonTargets.All, damage, (int)element, m_Owner.GetComponent<PhotonView> ().viewID, (int)classWeapons, typeSpecWeapon.ToString());
-								OnProjectileHit (transform.position.x, transform.position.y, transform.position.z);
+								OnProjectileHit (hit.point.x, hit.point.y, hit.point.z);
 							}
 
 						} else if (hit.collider.tag == "Obstacle" ||  hit.collider.tag == "terrain" || hit.collider.tag == "CameraCloser" || hit.collider.tag == "Untagged" || hit.collider.tag == "Transparentable") {
@@ -299,8 +299,10 @@ public class ProjectileMissile:ProjectileBase{
                             OnProjectileHit (hit.point.x, hit.point.y, hit.point.z); 
 						}
 					// Area damage runs on every non-PickUp hit, including terrain, and skips the
-					// car hit directly.
-					FindInRadius(damage);
+					// car hit directly. Its radius comes from the owner's CarUlt, so an owner
+					// without one deals none.
+					if (carUlt != null)
+						FindInRadius(damage);
                     }
                     
 				}
@@ -608,6 +610,7 @@ public class ProjectileMissile:ProjectileBase{
 
         flagBoom = false;
         rocketLaunch = false;
+        flagEnableCollider = false;
         rocketLaunchUpTo5 = false;
         target = null;
 

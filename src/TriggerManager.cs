@@ -51,13 +51,14 @@ public class TriggerManager : MonoBehaviour
         //recies y = 0 for the rotation
         generateTrigger.transform.eulerAngles = new Vector3(0, generateTrigger.transform.eulerAngles.y, 0);
         //get target
-        if (deadlyPath.GetComponent<ParticleSystem>().enableEmission && Physics.Raycast(generateTrigger.transform.position, -generateTrigger.transform.up, out hit, layerMask) && hit.collider.tag=="terrain")
+        if (GetComponent<PhotonView>().isMine && deadlyPath.GetComponent<ParticleSystem>().enableEmission && Physics.Raycast(generateTrigger.transform.position, -generateTrigger.transform.up, out hit, Mathf.Infinity, layerMask) && hit.collider.tag=="terrain")
         {
             //to treat the problem of alignment between each trigger
             if (temporaryVector==Vector3.zero)
             {
 				// Vector3.zero stands for "no drop yet", so the first valid hit always places a
-				// trigger. The RPC runs on every client, and each uses its own raycast.
+				// trigger. Only the owner sends the RPC; it runs on every client, and each uses its
+				// own raycast.
 				GetComponent<PhotonView>().RPC("LaunchListTrigger", PhotonTargets.All);
             }
             //verify the space between each trigger
@@ -93,7 +94,7 @@ public class TriggerManager : MonoBehaviour
                 if (!listTrigger[i].activeInHierarchy)
                 {
                     //to verify if any trigger on terrain
-                    if (Physics.Raycast(generateTrigger.transform.position, -generateTrigger.transform.up, out hit, layerMask) && hit.collider.tag != "Fire" && hit.collider.tag == "terrain")
+                    if (Physics.Raycast(generateTrigger.transform.position, -generateTrigger.transform.up, out hit, Mathf.Infinity, layerMask) && hit.collider.tag != "Fire" && hit.collider.tag == "terrain")
                     {
                         //put the Trigger out of the father
                         listTrigger[i].transform.SetParent(null);
@@ -154,7 +155,7 @@ public class TriggerManager : MonoBehaviour
         if (!listTrigger[i].activeInHierarchy)
         {
             //to verify if any trigger on terrain
-            if (Physics.Raycast(generateTrigger.transform.position, -generateTrigger.transform.up, out hit, layerMask) && hit.collider.tag != "Fire" && hit.collider.tag == "terrain")
+            if (Physics.Raycast(generateTrigger.transform.position, -generateTrigger.transform.up, out hit, Mathf.Infinity, layerMask) && hit.collider.tag != "Fire" && hit.collider.tag == "terrain")
             {
                 //put the Trigger out of the father
                 listTrigger[i].transform.SetParent(null);

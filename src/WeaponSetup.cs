@@ -116,9 +116,9 @@ public class WeaponSetup : MonoBehaviour {
 			// mount joint on the gun point. For example a joint at (0, 0.2, 0) with scaleMount 2
 			// moves the gun to (0, -0.4, 0).
 			leftGun.transform.localPosition = -weaponMounting.transform.localPosition * scaleMount;
-			// weaponPrefab.name is read here even on the branch that uses this object when
-			// weaponPrefab is null.
-			leftGun.name = weaponPrefab.name + "-left";
+			// With no weaponPrefab the gun is this object, which keeps its own name.
+			if (weaponPrefab != null)
+				leftGun.name = weaponPrefab.name + "-left";
 			leftGun.transform.parent = transform;
 			leftGun.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 
@@ -131,15 +131,18 @@ public class WeaponSetup : MonoBehaviour {
 			weaponsList.Add(leftGun);
 			
 			GameObject rightGun;
-			// Unlike the left gun, the right gun is always instantiated from weaponPrefab.
-			rightGun = Object.Instantiate(weaponPrefab);
+			if (weaponPrefab != null)
+				rightGun = Object.Instantiate(weaponPrefab);
+			else
+				rightGun = gameObject;
 			Transform gunPoint1 = CsGlobals.GetTransformChild(carTransform, "Gun_point_right_01");
 			Transform weaponMounting1 = CsGlobals.GetTransformChild(rightGun.transform, "join_weapon_right");
 
 			rightGun.transform.localScale = new Vector3(scaleMount * carTransform.localScale.x, scaleMount * carTransform.localScale.y, scaleMount * carTransform.localScale.z);
 			rightGun.transform.parent = gunPoint1;
 			rightGun.transform.localPosition = -weaponMounting1.localPosition * scaleMount;
-			rightGun.name = weaponPrefab.name + "-right";
+			if (weaponPrefab != null)
+				rightGun.name = weaponPrefab.name + "-right";
 			rightGun.transform.parent = transform;
 			rightGun.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 
@@ -148,7 +151,8 @@ public class WeaponSetup : MonoBehaviour {
 			if (rightGun.transform.Find("join_weapon_up/GUN_top_mounting"))
 				rightGun.transform.Find("join_weapon_up/GUN_top_mounting").gameObject.SetActive(false);
 			
-			weaponsList.Add(rightGun);
+			if (rightGun != leftGun)
+				weaponsList.Add(rightGun);
 		}
 		/*
 		 * Монтаж, левая и правая пушка на верхнем креплении
@@ -166,7 +170,8 @@ public class WeaponSetup : MonoBehaviour {
 			leftGun.transform.localScale = new Vector3(scaleMount * carTransform.localScale.x, scaleMount * carTransform.localScale.y, scaleMount * carTransform.localScale.z);
 			leftGun.transform.parent = gunPoint;
 			leftGun.transform.localPosition = -weaponMounting.transform.localPosition * scaleMount;
-			leftGun.name = weaponPrefab.name + "-left";
+			if (weaponPrefab != null)
+				leftGun.name = weaponPrefab.name + "-left";
 			leftGun.transform.parent = transform;
 			leftGun.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 			
@@ -187,17 +192,17 @@ public class WeaponSetup : MonoBehaviour {
 
 			rightGun.transform.localScale = new Vector3(scaleMount * carTransform.localScale.x, scaleMount * carTransform.localScale.y, scaleMount * carTransform.localScale.z);
 			rightGun.transform.parent = gunPoint1;
-			// The right gun sits exactly on the gun point here, without the joint offset the left
-			// gun gets.
-			rightGun.transform.localPosition = new Vector3(0f, 0f, 0f);
-			rightGun.name = weaponPrefab.name + "-right";
+			rightGun.transform.localPosition = -weaponMounting1.localPosition * scaleMount;
+			if (weaponPrefab != null)
+				rightGun.name = weaponPrefab.name + "-right";
 			rightGun.transform.parent = transform;
 			rightGun.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 
 			rightGun.transform.Find("join_weapon_right/GUN_right_mounting").gameObject.SetActive(false);
 			rightGun.transform.Find("join_weapon_left/GUN_left_mounting").gameObject.SetActive(false);
 			
-			weaponsList.Add(rightGun);
+			if (rightGun != leftGun)
+				weaponsList.Add(rightGun);
 		}
 		/*
 		 * Монтаж, верхняя пушка
@@ -215,7 +220,8 @@ public class WeaponSetup : MonoBehaviour {
 			topGun.transform.localScale = new Vector3(scaleMount * carTransform.localScale.x, scaleMount * carTransform.localScale.y, scaleMount * carTransform.localScale.z);
 			topGun.transform.parent = gunPoint;
 			topGun.transform.localPosition = -weaponMounting.transform.localPosition * scaleMount;
-			topGun.name = weaponPrefab.name + "-top";
+			if (weaponPrefab != null)
+				topGun.name = weaponPrefab.name + "-top";
 			topGun.transform.parent = transform;
 			topGun.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 
@@ -389,7 +395,7 @@ public class WeaponSetup : MonoBehaviour {
 			if (speed == 0f)
 				bazaTransform.rotation = autoTargetRotation  * new Quaternion(0f, 1f, 0f, 1f);
 			else
-				bazaTransform.rotation = Quaternion.Lerp(bazaTransform.rotation, autoTargetRotation  * new Quaternion(0f, 1f, 0f, 1f), Time.time * speed);
+				bazaTransform.rotation = Quaternion.Lerp(bazaTransform.rotation, autoTargetRotation  * new Quaternion(0f, 1f, 0f, 1f), Time.deltaTime * speed);
 		}
 	}
 

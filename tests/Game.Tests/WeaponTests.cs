@@ -378,4 +378,120 @@ public class WeaponTests
 			Assert.False(bot.onDrakoUlt || bot.Active("Effects/BigBang/BurningCar"));
 		}
 	}
+
+	/// <summary>A gun on a car with both side gun points: a WeaponSetup mounting this model (itself when null) at this seat.</summary>
+	static WeaponSetup SideGun(SeatMountWeapons seat, GameObject model)
+	{
+		Transform car = new GameObject("Car").transform;
+		Prefabs.Node("Chassis/Gun_point_left_01", car).transform.localPosition = new Vector3(-1f, 1f, 0f);
+		Prefabs.Node("Chassis/Gun_point_right_01", car).transform.localPosition = new Vector3(1f, 1f, 0f);
+		WeaponSetup setup = Prefabs.Node("Weapons/Gun", car, typeof(WeaponSetup)).GetComponent<WeaponSetup>();
+		setup.seatMount = seat;
+		setup.weaponPrefab = model;
+		return setup;
+	}
+
+	[Fact]
+	public void ASideMountWithNoGunModelMountsTheWeaponItself()
+	{
+		using (Session s = new Session())
+		{
+			WeaponSetup setup = SideGun(SeatMountWeapons.Sides, null);
+			Prefabs.Node("join_weapon_left", setup.transform);
+			Prefabs.Node("join_weapon_right", setup.transform);
+			setup.onMountFlag = true;
+			s.Run("frames 1");
+			Assert.Equal(new[] { setup.gameObject }, setup.weaponsList);
+			Assert.Equal("Gun", setup.name);
+			Assert.Equal(setup.transform.root.Find("Chassis/Gun_point_right_01").position, setup.transform.position);
+		}
+	}
+
+	[Fact]
+	public void BothGunsOfATopSidesMountSitOnTheirPointsByTheModelsJoint()
+	{
+		using (Session s = new Session())
+		{
+			GameObject model = new GameObject("GunModel");
+			Prefabs.Node("join_weapon_up", model.transform).transform.localPosition = new Vector3(0f, 0.2f, 0f);
+			Prefabs.Node("join_weapon_left/GUN_left_mounting", model.transform);
+			Prefabs.Node("join_weapon_right/GUN_right_mounting", model.transform);
+			WeaponSetup setup = SideGun(SeatMountWeapons.SidesTop, model);
+			setup.onMountFlag = true;
+			s.Run("frames 1");
+			Transform car = setup.transform.root, left = setup.weaponsList[0].transform, right = setup.weaponsList[1].transform;
+			Assert.Equal(new Vector3(-1f, 0.8f, 0f), left.position - car.position);
+			Assert.Equal(new Vector3(1f, 0.8f, 0f), right.position - car.position);
+		}
+	}
+
+	[Fact]
+	public void TheWeaponsRotatingBaseTurnsTowardTheCarByItsSpeedEvenLateInTheMatch()
+	{
+		using (Session s = new Session())
+		{
+			Engine.Reset(); // an empty scene, for the long wait
+			s.Run("wait 1001");
+			WeaponSetup setup = new GameObject("Gun", typeof(WeaponSetup)).GetComponent<WeaponSetup>();
+			Transform baza = Prefabs.Node("join_weapon_rotation_baza", setup.transform).transform;
+			setup.RotationBase(Quaternion.Euler(0f, 90f, 0f), 0.001f);
+			Assert.True(Quaternion.Angle(Quaternion.identity, baza.rotation) < 1f);
+		}
+	}
+
+	[Fact]
+	public void AMissileOfACarWithoutAnUltimateHitsWithoutAnError()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car me = Battle.Me;
+			UnityEngine.Object.DestroyImmediate(me.GetComponent<CarUlt>());
+			s.Pick(TypeSpecWeapon.HomingMissile);
+			Car bot = s.Ahead(20f, 0f)[0];
+			float health = bot.Health;
+			string log = s.Run("press " + Arms.Fire, "release " + Arms.Fire, "wait 1");
+			Assert.True(health - bot.Health > 150f);
+			Assert.DoesNotContain("NullReferenceException", log);
+		}
+	}
+
+	[Fact]
+	public void ABotsMissileSpendsAChargeOfItsOwnWeapon()
+	{
+		using (Session s = Arms.Enter())
+		{
+			Car bot = Battle.Bots[0];
+			bot.SendWeapon(TypeSpecWeapon.HomingMissile, 5, PhotonNetwork.time);
+			s.Run("frames 1");
+			bot.GetComponent<PhotonView>().RPC("OnShoot", PhotonTargets.All, (int)TypeSpecWeapon.HomingMissile, bot.transform.position, bot.transform.rotation, 1);
+			Assert.Equal(TypeSpecWeapon.HomingMissile, bot.SpecWeapon);
+			Assert.Equal(4, bot.NumberChargesSpecWeapon);
+		}
+	}
+
+	[Fact]
+	public void ABurningTrailDropsItsTriggersOnTheTerrainUnderItsGenerator()
+	{
+		using (Session s = Arms.Enter())
+		{
+			GameObject ground = new GameObject("TrailGround", typeof(BoxCollider)) { tag = "terrain", layer = 10 };
+			ground.GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+			ground.transform.position = new Vector3(500f, -0.5f, 500f);
+			GameObject roof = new GameObject("Awning", typeof(BoxCollider));
+			roof.GetComponent<BoxCollider>().size = new Vector3(10f, 0.2f, 10f);
+			roof.transform.position = new Vector3(500f, 2f, 500f);
+			TriggerManager trail = new GameObject("Trail", typeof(PhotonView), typeof(TriggerManager)).GetComponent<TriggerManager>();
+			trail.GetComponent<PhotonView>().viewID = 990;
+			trail.deadlyPath = new GameObject("Path", typeof(ParticleSystem));
+			trail.deadlyPath.GetComponent<ParticleSystem>().enableEmission = true;
+			trail.burningTrigger = new GameObject("Burning");
+			trail.generateTrigger = new GameObject("Generator");
+			trail.generateTrigger.transform.position = new Vector3(500f, 4f, 500f);
+			trail.timeToOff = 5f;
+			s.Run("frames 2");
+			GameObject dropped = GameObject.Find("Burning(Clone)");
+			Assert.NotNull(dropped);
+			Assert.Equal(new Vector3(500f, 0f, 500f), dropped.transform.position);
+		}
+	}
 }
