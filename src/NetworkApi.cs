@@ -218,7 +218,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
 
         SM.gold = int.Parse(dic["gold"]);
         if (dic["result"] == "success")
@@ -257,7 +257,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
         SM.premium_timer = int.Parse(dic["premium_timer"]);
     }
 
@@ -268,7 +268,7 @@ public class NetworkApi : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error)) yield break;
 
         string[] pars = www.text.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
-        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.None)).ToDictionary(k => k[0], v => v[1]);
+        Dictionary<string, string> dic = pars.Select(n => n.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries)).ToDictionary(k => k[0], v => v[1]);
         SM.gold = int.Parse(dic["gold"]);
         SM.premium_timer = int.Parse(dic["premium_timer"]);
     }
