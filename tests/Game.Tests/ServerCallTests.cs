@@ -18,6 +18,16 @@ public class ServerCallTests
 		return s;
 	}
 
+	/// <summary>A loopback port that nothing listens on now.</summary>
+	static int FreePort()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
 	[Fact]
 	public void LoginBringsUidNicknameGoldAndItems()
 	{
@@ -156,10 +166,7 @@ public class ServerCallTests
 	[Fact]
 	public void ALevelUpWithAnEmptyItemsListStillGivesItsGold()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		var server = new HttpListener();
 		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		server.Start();
@@ -198,10 +205,7 @@ public class ServerCallTests
 	[Fact]
 	public void AnUnreachableServerLeavesTheValuePending()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = FreePort();
 		using (var s = new Session("127.0.0.1:" + port + "/api"))
 		{
 			s.Run("frames 5", "send SocialManager/TestApi Login");
